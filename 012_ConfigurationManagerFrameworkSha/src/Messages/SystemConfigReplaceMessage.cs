@@ -1,0 +1,7 @@
+namespace ConfigurationManager.Framework.SharedTypes.Messages
+{
+   public class SystemConfigReplaceMessage
+    {
+       
+    }
+}

@@ -1,0 +1,9 @@
+namespace ConfigurationManager.Controller
+{
+    /// <summary>
+    /// Has no members of its own; everything comes from ControllerBase.
+    /// </summary>
+    public class SystemStatusController : ControllerBase, ISystemStatusController
+    {
+    }
+}
