@@ -122,6 +122,15 @@ namespace ValreNex.Security.UserManager.Data
 		/// <returns>The user database.</returns>
 		System.Data.DataSet AddUserToUsersGroup(System.Data.DataSet ds, string trusteeID, string parentGroupID);
 
+        /// <summary>
+        /// Gets the canonical user identifier using authentication if authentication is successful.  Return null if authentication is unsuccessful.
+        /// Last, so that the member order COM clients know stays as it was.
+        /// </summary>
+        /// <param name="username">The username.</param>
+        /// <param name="passwordEntered">The password entered to verify.</param>
+        /// <returns>A canonical user identifier or null if authenication was unsuccessful</returns>
+        string GetCanonicalUserIdentifierUsingAuthentication(string username, System.Security.SecureString passwordEntered);
+
         #endregion
     }
 }

@@ -412,7 +412,7 @@ namespace Framework.Common.Security
 
         private AccessLevel GetAccessLevel(UserPrincipal user)
         {
-            if (user == null) { return AccessLevel.NoAccess; }
+            if (user == null) { return AccessLevel.None; }
 
             var userGroups = new HashSet<string>();
             // Both sides are upper-cased invariantly, which makes group matching case-insensitive.
@@ -445,7 +445,7 @@ namespace Framework.Common.Security
                 if (userGroups.Contains(nameOfGroupIdentifyingObservers.ToUpperInvariant())) { return AccessLevel.Observer; }
             }
 
-            return AccessLevel.NoAccess;
+            return AccessLevel.None;
         }
 
         private static DataSourceUserPrivilege GetDataSourceUserPrivilege(AccessLevel accessLevel)
