@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace ValreNex.Configuration
@@ -17,6 +18,11 @@ namespace ValreNex.Configuration
             : base(logger)
         {
         }
+
+        /// <summary>
+        /// Gets or sets whether the parent folders of the code base directory are searched too.
+        /// </summary>
+        public bool SearchParentFolders { get; set; }
 
         protected override string ProviderName
         {
@@ -47,13 +53,20 @@ namespace ValreNex.Configuration
         /// <returns>Returns an array of directories in which to search.</returns>
         protected override string[] GetSearchDirectories()
         {
-            // The search list has a single entry, the directory of the assembly's code base. Add
-            // entries here to widen the search.
-            string[] directories = new string[]
+            // The search list starts with the directory of the assembly's code base, followed by
+            // its parent folders when SearchParentFolders is set.
+            var directories = new List<string>
             {
                 GetAssemblyCodebaseDirectory()
             };
-            return directories;
+            if (SearchParentFolders)
+            {
+                for (DirectoryInfo parent = Directory.GetParent(directories[0]); parent != null; parent = parent.Parent)
+                {
+                    directories.Add(parent.FullName);
+                }
+            }
+            return directories.ToArray();
         }
     }
 }

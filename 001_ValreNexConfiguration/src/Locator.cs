@@ -32,8 +32,7 @@ namespace ValreNex.Configuration
         public static string GetAssemblyCodebaseDirectory()
         {
             Assembly assembly = GetAssembly();
-            string appFolder = Path.GetDirectoryName(assembly.CodeBase);
-            appFolder = appFolder.Replace(@"file:\", string.Empty);
+            string appFolder = Path.GetDirectoryName(new Uri(assembly.CodeBase).LocalPath);
             return appFolder;
         }
 

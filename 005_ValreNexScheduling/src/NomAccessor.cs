@@ -6,7 +6,6 @@ namespace ValreNex.Scheduling
     using System.Data.SqlClient;
     using System.Globalization;
     using ValreNex.Utilities;
-    using Log;
     
 
     /// <summary>
@@ -359,6 +358,7 @@ namespace ValreNex.Scheduling
                 case Schedule.Recurrence.Weekly:
                     return NomAccessor.c_Weekly;
                 case Schedule.Recurrence.MonthlyDaysOfMonth:
+                case Schedule.Recurrence.MonthlyByCalendarDay:
                     return NomAccessor.c_Monthly;
                 case Schedule.Recurrence.MonthlyDaysOfWeek:
                     return NomAccessor.c_MonthlyDow;

@@ -30,6 +30,9 @@ namespace ValreNex.Scheduling
             Weekly,
 			MonthlyDaysOfWeek, // june 3rd... 
 			MonthlyDaysOfMonth, // 3rd day of each month
+			MonthlyByCalendarDay, // listed calendar days of each month, stored as MonthlyDaysOfMonth
+			MonthlyRelative = MonthlyDaysOfWeek,
+			Monthly = MonthlyDaysOfMonth,
 		}
 
 		private String m_Name;
@@ -472,6 +475,7 @@ namespace ValreNex.Scheduling
 						nextTriggerTime = CalculateNextWeeklyTrigger(basePoint, now);
 						break;
 					case Recurrence.MonthlyDaysOfMonth:
+					case Recurrence.MonthlyByCalendarDay:
 						nextTriggerTime = CalculateMonthlyDaysOfMonthTrigger(basePoint, now);
 						break;
 					case Recurrence.MonthlyDaysOfWeek:

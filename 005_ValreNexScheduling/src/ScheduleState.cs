@@ -12,5 +12,6 @@ namespace ValreNex.Scheduling
 		Deleted = 4,
 		InactiveSteadyState = 5,
 		InvalidSteadyState = 6,
+		TASK_STATE_ENABLED = Active,
 	}
 }

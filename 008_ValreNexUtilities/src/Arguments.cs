@@ -167,7 +167,7 @@ namespace ValreNex.Utilities
                     // Only "add" the parameter if we don't already have the parameter.
                     ArgumentParsedEventArgs eventArgs = new ArgumentParsedEventArgs(parameter, val, explicitValue);
                     OnArgumentParsed(eventArgs);
-                    if (explicitValue && eventArgs.UpdateImplicitValue)
+                    if (!explicitValue && eventArgs.UpdateImplicitValue)
                         val = eventArgs.ArgumentValue;
                     m_Parameters.Add(parameter, val);
                 }

@@ -3,17 +3,6 @@ using System;
 namespace ValreNex.Utilities
 {
     /// <summary>
-    /// NotPresent is the default value, so every argument starts as not present.
-    /// </summary>
-    public enum CommandLineArgumentState
-    {
-        NotPresent,
-        Invalid,
-        Valid
-    }
-
-
-    /// <summary>
     /// One declared argument: its name, its type rules, and the state and value set by parsing.
     /// </summary>
     public class CommandLineArgument
