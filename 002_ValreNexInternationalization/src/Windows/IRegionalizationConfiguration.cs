@@ -15,7 +15,7 @@ namespace ValreNex.Internationalization.Windows
         #endregion
 
         #region Public Member Properties
-        Configuration.InternationalizationConfiguration Configuration { get; set;}
+        InternationalizationConfiguration Configuration { get; set;}
         #endregion
 
         #region Event Delegates

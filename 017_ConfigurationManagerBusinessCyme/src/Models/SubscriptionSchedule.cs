@@ -26,7 +26,10 @@ namespace ConfigurationManager.Business.Cymevia.Common.Models
             Weekly,
             Monthly,
             MonthlyRelative,
-            Unknown
+            Unknown,
+            None,
+            MonthlyByCalendarDay,
+            OnAlarm = Alarm
         }
 
         public enum HourlyFrequency
@@ -34,7 +37,11 @@ namespace ConfigurationManager.Business.Cymevia.Common.Models
             OnTheHour,
             QuarterPast,
             HalfPast,
-            QuarterTo
+            QuarterTo,
+            Every15Min = QuarterPast,
+            Every30Min = HalfPast,
+            Every45Min = QuarterTo,
+            Every60Min = OnTheHour
         }
 
         public enum MonthlyRelativeFrequencyType
@@ -286,6 +293,7 @@ namespace ConfigurationManager.Business.Cymevia.Common.Models
                     scheduleString = GetWeeklyScheduleString();
                     break;
                 case FrequencyType.Monthly:
+                case FrequencyType.MonthlyByCalendarDay:
                     scheduleString = GetMonthlyScheduleString();
                     break;
                 case FrequencyType.Alarm:
@@ -299,6 +307,10 @@ namespace ConfigurationManager.Business.Cymevia.Common.Models
                     break;
                 case FrequencyType.Once:
                     scheduleString = GetOnceScheduleString();
+                    break;
+                case FrequencyType.None:
+                    // An event-based subscription has no timed schedule to describe.
+                    scheduleString = string.Empty;
                     break;
                 default:
                     throw new Exception("Error retrieving schedule string. Frequency type not recognized");

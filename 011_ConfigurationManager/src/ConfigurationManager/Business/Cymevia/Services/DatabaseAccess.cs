@@ -146,7 +146,7 @@ namespace ConfigurationManager.Business.Cymevia.Services
         {
             // The public overload always publishes with the network database type, whatever the
             // name.
-            UpgradeDatabase(databaseName, DatabaseType.NetworkType);
+            UpgradeDatabase(databaseName, DatabaseType.ION_Network);
         }
 
         /// <summary>
