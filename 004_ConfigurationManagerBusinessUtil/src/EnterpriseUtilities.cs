@@ -170,10 +170,10 @@ namespace ConfigurationManager.Business.Utilities
                 using (var manager = new DependencyManager(ProductIdentifier.InstalledProductVersion))
                 {
                     IUserAccess userAccess = manager.GetService<IUserAccess>();
-                    userAccess.SetConnectionString(GetConnectionString(Constants.Database.ION_Network));
+                    userAccess.SetConnectionString(GetConnectionString(Cymevia.Common.Constants.DatabaseName.IonNetwork));
                     
                     string sdau = "";
-                    if (!userAccess.PasswordIsValidForUsername(username, password, ref sdau))
+                    if (!userAccess.PasswordIsValidForUsername(username, password, out sdau))
                     {
                         return LoginValidation.AccessDenied;
                     }

@@ -18,7 +18,7 @@ namespace ConfigurationManager.Business.Utilities
             return path.Replace(refPath, ".");
         }
 
-        public static string TrimEndDirectoryChar(string dir)
+        public static string TrimEndDirectoryChar(this string dir)
         {
            return dir.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         }   

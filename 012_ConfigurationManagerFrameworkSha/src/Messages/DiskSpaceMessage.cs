@@ -49,7 +49,7 @@ namespace ConfigurationManager.Framework.SharedTypes.Messages
                 // One drive under a threshold is enough to raise the status for the whole message.
                 if (driveSpaceInfo.ResultingFreeDiskSpace < BlockingThreshold)
                 {
-                    DiskSpaceCheckStatus = DiskSpaceStatus.Warning;
+                    DiskSpaceCheckStatus = DiskSpaceStatus.BlockingThresholdReached;
                 }
                 else if (driveSpaceInfo.ResultingFreeDiskSpace < WarningThreshold && DiskSpaceCheckStatus == DiskSpaceStatus.Ok)
                 {

@@ -1,0 +1,19 @@
+using System;
+
+namespace ConfigurationManager.Framework.SharedTypes.FileHandles
+{
+    /// <summary>
+    /// File attributes of an STFileInfo; same values as System.IO.FileAttributes.
+    /// </summary>
+    [Flags]
+    public enum FileAttributes
+    {
+        ReadOnly = 0x1,
+        Hidden = 0x2,
+        System = 0x4,
+        Directory = 0x10,
+        Archive = 0x20,
+        Normal = 0x80,
+        Temporary = 0x100
+    }
+}
