@@ -15,10 +15,11 @@ namespace ConfigurationManager.Tests.Core
         public void RequestIsAnsweredByItsHandler()
         {
             const string request = "Core.Tests.GetSize";
-            Messenger.Default.Register(request, parameter => (long)parameter * 2);
+            Messenger.Default.Register(request, parameter => parameter == null ? 0L : (long)parameter * 2);
             try
             {
                 Assert.Equal(42L, (long)Messenger.Default.Notify(request, 21L));
+                Assert.Equal(0L, (long)Messenger.Default.Notify(request));
             }
             finally
             {

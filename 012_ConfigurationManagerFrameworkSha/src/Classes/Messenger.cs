@@ -74,6 +74,12 @@ namespace ConfigurationManager.Framework.SharedTypes.Classes
 
         public object Notify<T>(T message)
         {
+            // A lone string binds here rather than to Notify(string, object): it is still a key.
+            if (message is string key)
+            {
+                return Send(key, null, null);
+            }
+
             return Send(typeof(T), null, message);
         }
 
