@@ -41,7 +41,7 @@ namespace ConfigurationManager.Behaviors
         {
             // View is read by reflection and converted from its text form, so only a value whose
             // text converts to true causes the scroll.
-            if (e.PropertyName.Equals("View") && sender.GetType().GetProperty(e.PropertyName).GetValue(sender, null).ToString().Convert<bool>())
+            if (e.PropertyName.Equals("View") && DataTypeConverter.Convert<bool>(sender.GetType().GetProperty(e.PropertyName).GetValue(sender, null).ToString()))
             {
                 // Invoke runs the scroll on the UI thread, whichever thread raised the change.
                 Application.Current.Dispatcher.Invoke(new Action(() =>

@@ -7,6 +7,7 @@ using ConfigurationManager.Framework.SharedTypes.Extensions;
 using ConfigurationManager.Framework.SharedTypes.Utilities;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
+using Component = ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel.Component;
 using ConfigurationManager.UIBase;
 using ConfigurationManager.Utilities;
 using ConfigurationManager.ViewModels;

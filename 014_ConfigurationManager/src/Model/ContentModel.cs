@@ -230,7 +230,7 @@ namespace ConfigurationManager.Model
                 
                 // SourceVersion becomes name, a space, then this version; a null product name
                 // gives a leading space, for example " 5.0".
-                var version = Utilities.ProductIdentifier.GetVersionString(message.ArchiveFromProductVersion, message.ArchiveFromProductSpVersion);
+                var version = global::ConfigurationManager.Business.Utilities.ProductIdentifier.GetVersionString(message.ArchiveFromProductVersion, message.ArchiveFromProductSpVersion);
 
                 // Name & version.
                 this.SourceVersion = string.Format("{0} {1}", message.ArchiveFromProductName, version);

@@ -174,8 +174,8 @@ namespace ConfigurationManager.ViewModels
                 InitialDirectory = _attachmentDirectory
             };
 
-            var attachmentMgr = ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
-            var archiveFile = ProductActivator.GetConfigurationManager(ConfigurationManagerUseCases.AA);
+            var attachmentMgr = ProductActivator.ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
+            var archiveFile = ProductActivator.ProductActivator.GetConfigurationManager(ConfigurationManagerUseCases.AA);
 
             Attach(dlg);
         }
@@ -189,7 +189,7 @@ namespace ConfigurationManager.ViewModels
             var dlg = param as OpenFileDialog;
             if (dlg.ShowDialog() == true)
             {
-                var blockingDialog = DialogService.Resolve(DialogType.BusyIndicatorDialog, new BusyIndicatorDialogVM(ResXLocalization.GetString(ResXKeyConstants.BUSYINDICATORUC_MESSAGE)));
+                var blockingDialog = DialogService.Resolve(DialogType.BusyIndicatorDialog, new BusyIndicatorDialogVM(ResXLocalization.GetString(ResXKeyConstants.BUSYINDICATORUC_MESSAGE), ResXLocalization.GetString(ResXKeyConstants.TEXT_ATTACHMENT)));
 
                 // Remembers the folder of the selected files for the next browse. It is reset to
                 // the desktop when the list becomes empty or is cleared.
@@ -370,7 +370,7 @@ namespace ConfigurationManager.ViewModels
         {
             if (attachement.FilePath == null)
             {
-                var attachmentCtrl = ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
+                var attachmentCtrl = ProductActivator.ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
                 attachement.FilePath = attachmentCtrl.ExtractAttachment(attachement.FileName, Path.GetTempPath());
             }
         }
@@ -427,14 +427,14 @@ namespace ConfigurationManager.ViewModels
 
                 // Only archived entries of a loaded archive need a background removal from the
                 // archive. All other entries are just dropped from the list.
-                if (ProductActivator.GetConfigurationManager(ConfigurationManagerUseCases.AA).IsArchiveLoaded() && attachement.IsArchived)
+                if (ProductActivator.ProductActivator.GetConfigurationManager(ConfigurationManagerUseCases.AA).IsArchiveLoaded() && attachement.IsArchived)
                 {
-                    IDialogWindow blockingDialog = DialogService.Resolve(DialogType.BusyIndicatorDialog, new BusyIndicatorDialogVM(ResXLocalization.GetString(ResXKeyConstants.BUSYINDICATORUC_MESSAGE)));
+                    IDialogWindow blockingDialog = DialogService.Resolve(DialogType.BusyIndicatorDialog, new BusyIndicatorDialogVM(ResXLocalization.GetString(ResXKeyConstants.BUSYINDICATORUC_MESSAGE), ResXLocalization.GetString(ResXKeyConstants.TEXT_ATTACHMENT)));
 
                     var worker = new BackgroundWorker();
                     worker.DoWork += (x, y) =>
                     {
-                        var attachmentController = ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
+                        var attachmentController = ProductActivator.ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
                         var attachmentComponent = _attachmentsController.BuildAttachmentComponent(new List<Attachment> { attachement });
                         attachmentController.RemoveAttachment(attachement.FileName, GenericHelper.ConvertToBytes(attachement.Size), attachmentComponent);
                     };
@@ -483,7 +483,7 @@ namespace ConfigurationManager.ViewModels
 
         private long GetArchiveSize()
         {
-            return ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA).GetArchiveSize();
+            return ProductActivator.ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA).GetArchiveSize();
         }
 
         /// <summary>
@@ -504,7 +504,7 @@ namespace ConfigurationManager.ViewModels
 
                 if (dlg.ShowDialog() == true)
                 {
-                    IDialogWindow blockingDialog = DialogService.Resolve(DialogType.BusyIndicatorDialog, new BusyIndicatorDialogVM(ResXLocalization.GetString(ResXKeyConstants.BUSYINDICATORUC_MESSAGE)));
+                    IDialogWindow blockingDialog = DialogService.Resolve(DialogType.BusyIndicatorDialog, new BusyIndicatorDialogVM(ResXLocalization.GetString(ResXKeyConstants.BUSYINDICATORUC_MESSAGE), ResXLocalization.GetString(ResXKeyConstants.TEXT_ATTACHMENT)));
 
                     BackgroundWorker worker = new BackgroundWorker();
                     worker.DoWork += (x, y) =>
@@ -513,7 +513,7 @@ namespace ConfigurationManager.ViewModels
                         // file to copy.
                         if (attachement.FilePath == null)
                         {
-                            var attachmentCtrl = ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
+                            var attachmentCtrl = ProductActivator.ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
                             attachement.FilePath = attachmentCtrl.ExtractAttachment(attachement.FileName, Path.GetTempPath());
                         }
                         // Overwrite is allowed because the save dialog has already let the user
@@ -559,7 +559,7 @@ namespace ConfigurationManager.ViewModels
 
             if (dlg.ShowDialog() == true)
             {
-                IDialogWindow blockingDialog = DialogService.Resolve(DialogType.BusyIndicatorDialog, new BusyIndicatorDialogVM(ResXLocalization.GetString(ResXKeyConstants.BUSYINDICATORUC_MESSAGE)));
+                IDialogWindow blockingDialog = DialogService.Resolve(DialogType.BusyIndicatorDialog, new BusyIndicatorDialogVM(ResXLocalization.GetString(ResXKeyConstants.BUSYINDICATORUC_MESSAGE), ResXLocalization.GetString(ResXKeyConstants.TEXT_ATTACHMENT)));
                 BackgroundWorker worker = new BackgroundWorker();
                 worker.DoWork += (x, y) =>
                 {
@@ -572,7 +572,7 @@ namespace ConfigurationManager.ViewModels
                             UpdateFilePathForArchivedAttachments(attachment);
                         }
 
-                        ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA).DownloadAllAttachments(_attachmentCollection.Select(attachment => attachment.FilePath).ToList(), dlg.FileName);
+                        ProductActivator.ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA).DownloadAllAttachments(_attachmentCollection.Select(attachment => attachment.FilePath).ToList(), dlg.FileName);
                     }
                     catch (Exception ex)
                     {
@@ -730,9 +730,9 @@ namespace ConfigurationManager.ViewModels
         public bool AddAttachmentsToArchive(List<Attachment> attachmentCollection)
         {
             var result = false;
-            if (ProductActivator.GetConfigurationManager(ConfigurationManagerUseCases.AA).IsArchiveLoaded())
+            if (ProductActivator.ProductActivator.GetConfigurationManager(ConfigurationManagerUseCases.AA).IsArchiveLoaded())
             {
-                var attachmentController = ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
+                var attachmentController = ProductActivator.ProductActivator.GetAttachmentImplementation(ConfigurationManagerUseCases.AA);
                 var attachmentComponent = _attachmentsController.BuildAttachmentComponent(attachmentCollection);
                 result = attachmentController.AddAttachments(attachmentComponent);
                 if (result)

@@ -12,13 +12,12 @@ using ConfigurationManager.Business.Utilities;
 using ConfigurationManager.Controller;
 using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
+using Component = ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel.Component;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Messages;
 using ConfigurationManager.Localization;
 using ConfigurationManager.Messages;
 using ConfigurationManager.UIBase;
-using ConfigurationManager.ViewModels.DataTreeDialog;
-using ConfigurationManager.ViewModels.ErrorDetailsDialog;
 
 namespace ConfigurationManager.ViewModels
 {

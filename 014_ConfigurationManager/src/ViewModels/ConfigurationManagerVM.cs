@@ -22,6 +22,7 @@ using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Business.Utilities;
 using ConfigurationManager.Business.Utilities.VersionSupport;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
+using Component = ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel.Component;
 using ConfigurationManager.Controller;
 using ConfigurationManager.Messages;
 using ConfigurationManager.Helper;

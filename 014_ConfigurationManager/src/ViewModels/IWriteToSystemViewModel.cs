@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
+using Component = ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel.Component;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Utilities;

@@ -124,7 +124,7 @@ namespace ConfigurationManager.ViewModels
             // Stored on the base view model, where the background task and both continuations read
             // it back.
             ArchivePath = archivePath;
-            IConfigurationManager config_manager = ProductActivator.ProductActivator.GetConfigurationManager();
+            IConfigurationManager config_manager = ProductActivator.ProductActivator.GetConfigurationManager(ConfigurationManagerUseCases.UserInterface);
 
             // Data from the previously loaded archive is cleared first, so old notes, attachments
             // and upgrade analysis never mix with the new archive.
@@ -165,7 +165,8 @@ namespace ConfigurationManager.ViewModels
                     // The view models are built on the worker thread. Only sending the message is
                     // passed to the dispatcher. Background priority lets pending input and
                     // rendering run first.
-                    var content = new ContentUCVM(GetFilteredComponents(_invariantComponents.Components, ComponentFilter.Content), true);
+                    var archiveSystem = ZipHelper.Instance.GetSystemInformationFromArchiveComponents(_invariantComponents);
+                    var content = new ContentUCVM(GetFilteredComponents(_invariantComponents.Components, ComponentFilter.Content), true, archiveSystem.FormalProductName, archiveSystem.ProductVersionString);
                     var scm = new SummaryContentMessage() { Replace = true };
                     scm.ViewModels.Add(content);
 

@@ -19,6 +19,7 @@ namespace ConfigurationManager.ViewModels
     using ConfigurationManager.Controller;
     using ConfigurationManager.Framework.SharedTypes.Classes;
     using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
+    using Component = ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel.Component;
     using ConfigurationManager.Framework.SharedTypes.Constants;
     using ConfigurationManager.Framework.SharedTypes.Enums;
     using ConfigurationManager.Framework.SharedTypes.Exceptions;

@@ -351,7 +351,9 @@ namespace ConfigurationManager.ViewModels
 
             IsDistributedSystem = isDistributedSystem;
             // Other code gets the options and the byte total by sending these message types, and
-            // this instance answers them.
+            // this instance answers them; handlers of an earlier instance are dropped first.
+            Messenger.Default.UnRegister(SharedMessageTypes.GetSaveToArchiveOptions);
+            Messenger.Default.UnRegister(SharedMessageTypes.GetDiskConsumptionInBytesForDatabasesToBeSaved);
             Messenger.Default.Register(SharedMessageTypes.GetSaveToArchiveOptions, GetSaveToArchiveOptions);
             Messenger.Default.Register(SharedMessageTypes.GetDiskConsumptionInBytesForDatabasesToBeSaved, GetDiskConsumptionInBytesForDatabasesToBeSaved);
 

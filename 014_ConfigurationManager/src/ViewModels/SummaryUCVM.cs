@@ -4,6 +4,7 @@ using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Messages;
 using ConfigurationManager.Localization;
 using ConfigurationManager.UIBase;
+using ConfigurationManager.Messages;
 using System.Text;
 
 namespace ConfigurationManager.ViewModels
@@ -14,6 +15,7 @@ namespace ConfigurationManager.ViewModels
     public class SummaryUCVM : ViewModelBase
     {
         private string _displayName = ResXLocalization.GetString("TEXT_CONTENT");
+        private readonly AsyncObservableCollection<ContentUCVM> _contentViewModels = new AsyncObservableCollection<ContentUCVM>();
         
         /// <summary>
         /// Initializes a new instance of the SummaryUCVM class.
@@ -21,6 +23,45 @@ namespace ConfigurationManager.ViewModels
         public SummaryUCVM()
         {
             Messenger.Default.Register<OSInformationMessage>(UpdateOSInfo);
+            Messenger.Default.Register<SummaryContentMessage>(UpdateSummaryContent);
+        }
+
+        /// <summary>
+        /// The content panels shown, one per system or archive.
+        /// </summary>
+        public AsyncObservableCollection<ContentUCVM> ContentViewModels
+        {
+            get { return _contentViewModels; }
+        }
+
+        /// <summary>
+        /// Restore shows the panels kept in the message again. Otherwise the panels shown are kept
+        /// in the message (for a later Restore), then replaced by or joined with the new ones.
+        /// </summary>
+        private object UpdateSummaryContent(object obj)
+        {
+            var message = obj as SummaryContentMessage;
+            if (message == null)
+            {
+                return null;
+            }
+
+            if (message.Restore)
+            {
+                _contentViewModels.Clear();
+                message.PrevViewModels.ForEach(_contentViewModels.Add);
+            }
+            else
+            {
+                message.PrevViewModels.Clear();
+                message.PrevViewModels.AddRange(_contentViewModels);
+                if (message.Replace)
+                {
+                    _contentViewModels.Clear();
+                }
+                message.ViewModels?.ForEach(_contentViewModels.Add);
+            }
+            return null;
         }
 
         /// <summary>

@@ -13,6 +13,7 @@ using System.Windows.Input;
 using ConfigurationManager.Controller;
 using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
+using Component = ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel.Component;
 using ConfigurationManager.Framework.SharedTypes.Messages;
 using ConfigurationManager.Localization;
 using ConfigurationManager.Model;

@@ -1,6 +1,5 @@
 namespace ConfigurationManager.ViewModels
 {
-    using ConfigurationManager.Business.OperationExecutors;
     using ConfigurationManager.Controller;
     using ConfigurationManager.Framework.SharedTypes.Interfaces;
     using ConfigurationManager.UIBase;
@@ -21,7 +20,6 @@ namespace ConfigurationManager.ViewModels
     using ConfigurationManager.Business.Utilities;
     using ConfigurationManager.ProductActivator;
     using ConfigurationManager.Framework.SharedTypes.Log;
-    using Components;
     using System.Threading;
     using ConfigurationManager.Framework.SharedTypes.FileHandles;
     using System.Linq;
@@ -177,6 +175,8 @@ namespace ConfigurationManager.ViewModels
             Messenger.Default.UnRegister<ServicesRestartedMessage>();
             Messenger.Default.UnRegister<PrerequisiteErorsWarningsMessage>(ConfigurationManagerOperation.WriteToSystem);
             Framework.SharedTypes.Classes.Messenger.Default.UnRegister<ReadFromSystemCompleteMessage>();
+            Messenger.Default.UnRegister(SharedMessageTypes.GetSelectedArchiveDatabases);
+            Messenger.Default.UnRegister(SharedMessageTypes.GetDiskConsumptionInBytesForDatabasesToBeSaved);
             UnregistryDiskSpaceMessage();
         }
 

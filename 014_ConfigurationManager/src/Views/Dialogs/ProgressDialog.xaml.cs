@@ -1,4 +1,7 @@
+using ConfigurationManager.Framework.SharedTypes.Classes;
+using ConfigurationManager.Messages;
 using ConfigurationManager.UIBase;
+using ConfigurationManager.ViewModels;
 using System.Windows;
 using System.Diagnostics.CodeAnalysis;
 
@@ -14,9 +17,26 @@ namespace ConfigurationManager.Views.Dialogs
         /// </summary>
         public ProgressDialog()
         {
-            // Unlike the other prompts, this dialog registers no close message and no Escape
-            // handler, so Escape leaves it open.
+            // Unlike the other prompts, this dialog has no Escape handler, so Escape leaves it
+            // open. It closes when the content it shows sends CloseDialogMessage.
             InitializeComponent();
+
+            Messenger.Default.Register<CloseDialogMessage>(x =>
+                {
+                    var message = x as CloseDialogMessage;
+                    var progressDialogVM = DataContext as ProgressDialogVM;
+
+                    if (message != null && progressDialogVM != null && message.Sender == progressDialogVM.CurrentProgressDialog)
+                    {
+                        Dispatcher.Invoke(() =>
+                        {
+                            DialogResult = message.Result;
+                            Close();
+                        });
+                    }
+
+                    return null;
+                });
         }
 
 
