@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ionic.Zip;
-using Ionic.Zip.FileHandle;
+using ZIPIOHelper = ConfigurationManager.Framework.SharedTypes.FileHandles.STIOHelper;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Messages;
 using ConfigurationManager.Framework.SharedTypes.Classes;

@@ -201,7 +201,7 @@ namespace ConfigurationManager.Product.Business.Jobs
                 ItemName = itemName,
                 LogType = LogType.ERROR,
                 Message = errorMsg,
-                Module = Module.Job,
+                Module = Framework.SharedTypes.Enums.Module.Job,
                 SenderName = sender,
                 Severity = LogSeverity.CRITICAL,
                 LogCode = errorCode,

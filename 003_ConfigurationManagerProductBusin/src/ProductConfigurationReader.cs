@@ -69,7 +69,7 @@ namespace ConfigurationManager.Product.Business.Jobs
             var jobComponents = components;
             foreach (var job in JobList)
             {
-                var completedProperly = true;
+                var completedProperly = false;
                 try
                 {
                     // A continue inside the try still runs the finally block, so a skipped job
@@ -98,7 +98,7 @@ namespace ConfigurationManager.Product.Business.Jobs
                             ResXLocalization.GetString("LOG_COMMIT_CONFIG_ENDED"), job.Name),
                         job.Name, string.Empty, string.Empty, string.Empty, LogType.UserActionLogs);
 
-                    completedProperly = false;
+                    completedProperly = true;
                 }
                 catch (JobSkippedOnError)
                 {
@@ -241,7 +241,7 @@ namespace ConfigurationManager.Product.Business.Jobs
 
             foreach (var job in JobList)
             {
-                var completedProperly = true;
+                var completedProperly = false;
                 NotificationHelper.NotifyStatus(job.Name, JobState.Reading);
                 var generic = false;
                 if (job is IReaderJob)
@@ -289,7 +289,7 @@ namespace ConfigurationManager.Product.Business.Jobs
                                 job.Name),
                             job.Name, string.Empty, string.Empty, string.Empty,
                             LogType.UserActionLogs);
-                    completedProperly = false;
+                    completedProperly = true;
                 }
                 catch (JobSkippedOnError)
                 {

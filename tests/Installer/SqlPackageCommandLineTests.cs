@@ -14,14 +14,14 @@ namespace ConfigurationManager.Tests.Setup
         public void PublishCommandLine_ForArchiveDatabase_UsesProductDefaultsAndWindowsAuthentication()
         {
             string system = Path.Combine("PME", "system");
-            string connection = Utilities.BuildConnectionString(@"SQLHOST\ION", databaseName: "Archive01");
+            string connection = SqlPackageWrapper.Utilities.BuildConnectionString(@"SQLHOST\ION", databaseName: "Archive01");
 
-            string commandLine = Utilities.BuildPublishCommandLine(
-                Utilities.GetDefaultDacPacFilePath(DatabaseType.ION_Data, system),
+            string commandLine = SqlPackageWrapper.Utilities.BuildPublishCommandLine(
+                SqlPackageWrapper.Utilities.GetDefaultDacPacFilePath(DatabaseType.ION_Data, system),
                 connection,
-                Utilities.GetDefaultProfileFilePath(DatabaseType.ION_Data, system),
+                SqlPackageWrapper.Utilities.GetDefaultProfileFilePath(DatabaseType.ION_Data, system),
                 "Archive01",
-                Utilities.GetDefaultVariables(DatabaseType.ION_Data, "Archive01", "ArchiveFolder", system));
+                SqlPackageWrapper.Utilities.GetDefaultVariables(DatabaseType.ION_Data, "Archive01", "ArchiveFolder", system));
 
             Assert.Equal(@"Data Source=SQLHOST\ION;Initial Catalog=Archive01;Integrated Security=true;Pooling=False;", connection);
             Assert.Equal(
@@ -37,9 +37,9 @@ namespace ConfigurationManager.Tests.Setup
         [Fact]
         public void ScriptCommandLine_WithSqlAuthentication_AddsOutputPathAndEscapesQuotesAndTrailingBackslashes()
         {
-            string connection = Utilities.BuildConnectionString("SQLHOST", "ion", "pa\"ss", "ION_Network");
+            string connection = SqlPackageWrapper.Utilities.BuildConnectionString("SQLHOST", "ion", "pa\"ss", "ION_Network");
 
-            string commandLine = Utilities.BuildScriptCommandLine("net.dacpac", connection, "net.publish.xml", @"C:\out\", "ION_Network");
+            string commandLine = SqlPackageWrapper.Utilities.BuildScriptCommandLine("net.dacpac", connection, "net.publish.xml", @"C:\out\", "ION_Network");
 
             Assert.Equal(
                 "/Action:Script /OutputPath:\"C:\\out\\\\\" /SourceFile:\"net.dacpac\" " +
@@ -51,7 +51,7 @@ namespace ConfigurationManager.Tests.Setup
         [Fact]
         public void SqlAuthenticationConnectionString_WithoutPassword_IsRejected()
         {
-            Assert.Throws<ArgumentException>(() => Utilities.BuildConnectionString("SQLHOST", "ion", ""));
+            Assert.Throws<ArgumentException>(() => SqlPackageWrapper.Utilities.BuildConnectionString("SQLHOST", "ion", ""));
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using ConfigurationManager.Business.Core;
+using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Constants;
 using ConfigurationManager.Framework.SharedTypes.Enums;

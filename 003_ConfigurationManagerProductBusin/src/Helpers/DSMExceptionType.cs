@@ -1,10 +1,11 @@
 namespace ConfigurationManager.Product.Business.Jobs.Helpers
 {
     /// <summary>
-    /// Kinds of DSM exception. Only a missing drive is defined.
+    /// Kinds of DSM exception: a missing drive, or a network or removable drive.
     /// </summary>
     internal enum DSMExceptionType
     {
-        DriveNotPresent
+        DriveNotPresent,
+        DriveIsNetWorkOrFlashDrive
     }
 }

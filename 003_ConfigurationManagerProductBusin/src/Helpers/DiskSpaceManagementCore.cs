@@ -151,7 +151,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Helpers
             {
                 // Only this exception type is logged; every DSMException is swallowed and yields
                 // the Good default.
-                if (ex.Type == DSMException.ET.DriveIsNetWorkOrFlashDrive)
+                if (ex.Type == DSMExceptionType.DriveIsNetWorkOrFlashDrive)
                 {
                     Logger.Instance.Write(new Log()
                     {

@@ -48,6 +48,16 @@ namespace ConfigurationManager.Product.Business.Jobs.Readers
         }
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="ReaderJobBase" /> class without arguments.
+        /// </summary>
+        /// <param name="jobNameSpace">The <see cref="string" />.</param>
+        /// <param name="jobName">The <see cref="string" />.</param>
+        public ReaderJobBase(string jobNameSpace, string jobName)
+            : this(jobNameSpace, jobName, null)
+        {
+        }
+
+        /// <summary>
         /// Gets or Sets the Arguments.
         /// </summary>
         public IList<Argument> Arguments { get; set; }

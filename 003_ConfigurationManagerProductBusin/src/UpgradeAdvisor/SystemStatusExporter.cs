@@ -43,9 +43,10 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeAdvisor
         }
 
         /// <summary>
-        /// Flattens every item of every component into one row. The row's Type is the item name,
-        /// and the four value columns come from the item's first four attributes by position, so
-        /// each item must have at least four attributes.
+        /// Flattens every item of every component into one row, except the "SourceAndTargetVersion"
+        /// component the view adds to the collection (the view's grid skips it too). The row's Type
+        /// is the item name, and the four value columns come from the item's first four attributes
+        /// by position, so each item must have at least four attributes.
         /// </summary>
         public DataTable ConvertToDataTable(ComponentCollection<Component> collection)
         {
@@ -56,7 +57,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeAdvisor
             dtDetails.Columns.Add("ExpectedValue");
             dtDetails.Columns.Add("ExpectedProcedure");
 
-            foreach (Component component in collection.Components)
+            foreach (Component component in collection.Components.Where(c => !c.Type.Equals("SourceAndTargetVersion", StringComparison.OrdinalIgnoreCase)))
             {
                 foreach (ComponentItem item in component.ComponentItems)
                 {

@@ -9,7 +9,6 @@ using ConfigurationManager.Framework.SharedTypes.Log;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Product.Business.Jobs.Utilities;
 using ConfigurationManager.Business.Utilities;
-using ConfigurationManager.Product.Business.Jobs.Productdetails;
 using ConfigurationManager.Framework.SharedTypes.Constants;
 using ConfigurationManager.Framework.SharedTypes.Globals;
 using Newtonsoft.Json.Linq;

@@ -204,7 +204,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
         {
             // Attributes are reset so that read-only or hidden flags do not stop the delete. Child
             // folders are handled depth-first before this folder is removed.
-            baseDir.Attributes = FileAttributes.Normal;
+            baseDir.Attributes = System.IO.FileAttributes.Normal;
 
             foreach (DirectoryInfo childDir in baseDir.GetDirectories())
             {

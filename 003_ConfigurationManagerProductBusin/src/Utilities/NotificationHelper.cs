@@ -257,7 +257,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
             }
         }
 
-        public static void WriteToLog(string errorMsg, string componentType, string itemName, string errorCode, string sender, LogType logType)
+        public static void WriteToLog(string errorMsg, string componentType, string itemName, string errorCode, string sender, LogType logType = LogType.Info)
         {
             Log log = new Log()
             {

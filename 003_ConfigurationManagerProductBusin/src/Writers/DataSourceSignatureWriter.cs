@@ -3,7 +3,7 @@ using ConfigurationManager.Business.Utilities;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Constants;
 using ConfigurationManager.Framework.SharedTypes.Enums;
-using ConfigurationManager.Localization;
+using ConfigurationManager.Product.Business.Jobs.Localization;
 using ConfigurationManager.Product.Business.Jobs.Extensions;
 using ConfigurationManager.Product.Business.Jobs.Utilities;
 using System;

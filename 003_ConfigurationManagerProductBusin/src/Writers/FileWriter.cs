@@ -120,7 +120,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
                         if (this.Operation == ConfigurationManagerUseCases.Upgrade)
                         {
                             // Copying data to Migration
-                            MigrationFilesHelper.CopyFolderToMigrationFolder(archiveFilePath, args, this.Name, true, out filesCopies, cts);
+                            MigrationFilesHelper.CopyFolderToMigrationFolder(archiveFilePath, args, this.Name, true, ref filesCopies, cts);
                         }
                         else if (this.Operation == ConfigurationManagerUseCases.Install)
                         {
@@ -142,7 +142,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
                         }
                         else
                         {
-                            MigrationFilesHelper.CopyFolderToMigrationFolder(archiveFilePath, args, this.Name, true, out filesCopies, cts);
+                            MigrationFilesHelper.CopyFolderToMigrationFolder(archiveFilePath, args, this.Name, true, ref filesCopies, cts);
                         }
                     }
 

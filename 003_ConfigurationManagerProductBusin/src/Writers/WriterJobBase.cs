@@ -2,7 +2,6 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
 {
     using System;
     using System.Collections.Generic;
-    using System.ComponentModel;
     using System.Diagnostics.CodeAnalysis;
     using System.IO;
     using System.Linq;

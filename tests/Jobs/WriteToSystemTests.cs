@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ConfigurationManager.Business.Core;
+using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
+using ConfigurationManager.Framework.SharedTypes.Enums;
+using Microsoft.Win32;
+using Xunit;
+using CM = ConfigurationManager.Business.Core.ConfigurationManager;
+
+namespace ConfigurationManager.Tests.Jobs
+{
+    /// <summary>
+    /// Write To System with the shipped Write To System job file. 013's WriteToSystem first checks
+    /// the disk space of the drives of the install folder, tempdb and ION_Data, which asks SQL
+    /// Server; that check cannot run here, so the test takes 013's other steps itself: the version
+    /// pair from the "Configuration" product, the Migration group of that pair, then the Finalize
+    /// group (use case Cleanup).
+    /// </summary>
+    public class JobsWriteToSystemTests
+    {
+        [Fact]
+        public void WriteToSystemPutsBackTheArchivedFilesAndRegistryValues()
+        {
+            using (var product = new JobsInstalledProduct())
+            {
+                // The server name WMI gives on Windows (Operating System Information), which the
+                // file writer compares with this computer's name.
+                var save = JobsInstalledProduct.Template(ConfigurationManagerOperation.SaveToArchive);
+                var os = new ComponentItem { Name = "Operating System Information" };
+                os.Attributes.Add(new ItemAttribute { Name = "Server Name", Value = Environment.MachineName });
+                save.Components.Single(c => c.Type == "Operating System Information").ComponentItems.Add(os);
+                string workingFolder = Path.Combine(product.Root, "Written");
+                Directory.CreateDirectory(workingFolder);
+                new CM().SaveToArchive(workingFolder, save, new CancellationTokenSource());
+                string archive = workingFolder + ".zip";
+                new CM().LoadFromArchive(archive, new ComponentCollection<Component>(), new CancellationTokenSource());
+                File.WriteAllText(product.ConfigFile, "<config>changed</config>");
+                using (RegistryKey diagram = Registry.LocalMachine.OpenSubKey(JobsInstalledProduct.DiagramKey, true))
+                {
+                    diagram.SetValue("NetworkDiagram", "Changed.dgm");
+                }
+
+                var manager = new EntityJobManager();
+                ProductVersionInfo versions = manager.GetProduct<IProduct>(JobFileType.ConfigurationManager, "Configuration").GetVersionInfo();
+                Assert.Equal("8.2", versions.SourceVersion);
+                var collection = JobsInstalledProduct.Template(ConfigurationManagerOperation.WriteToSystem);
+                ((IProductWriter)manager.GetProduct("Migration", JobFileType.ArchiveToSystem, versions.SourceVersion, versions.TargetVersion))
+                    .Commit(archive, collection, false, new CancellationTokenSource(), ConfigurationManagerUseCases.WriteToSystem);
+                ((IProductWriter)manager.GetProduct("Finalize", JobFileType.ArchiveToSystem, versions.SourceVersion, versions.TargetVersion))
+                    .Commit(archive, collection, false, new CancellationTokenSource(), ConfigurationManagerUseCases.Cleanup);
+
+                Assert.Equal("<config>original</config>", File.ReadAllText(product.ConfigFile));
+                using (RegistryKey diagram = Registry.LocalMachine.OpenSubKey(JobsInstalledProduct.DiagramKey))
+                {
+                    Assert.Equal("Network.dgm", diagram.GetValue("NetworkDiagram"));
+                }
+            }
+        }
+    }
+}
