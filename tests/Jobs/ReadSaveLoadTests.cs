@@ -36,6 +36,7 @@ namespace ConfigurationManager.Tests.Jobs
             {
                 var collection = JobsInstalledProduct.Template(ConfigurationManagerOperation.ReadFromSystem);
 
+                new CM().ValidateSystem();
                 new CM().ReadFromSystem(collection, new CancellationTokenSource());
 
                 var info = collection.Components.Single(c => c.Type == "Product Information").ComponentItems.Single();
