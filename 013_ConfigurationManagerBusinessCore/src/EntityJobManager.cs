@@ -44,6 +44,7 @@ namespace ConfigurationManager.Business.Core
             // The version string is used as the product name, so the file must contain a product
             // whose "name" equals it.
             product = JobsXMLReader.GetProductFromJobsXml(jobFileType,installedCYMEVIAVersion);
+            if (null == product) throw new ProductNotFoundException(string.Format("Product not found for file type '{0}' and version '{1}'", jobFileType, installedCYMEVIAVersion));
 
             ProductManager productmanager = new ProductManager();
             IProduct prod = productmanager.GetProduct(product, jobsType);

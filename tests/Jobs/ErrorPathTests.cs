@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using ConfigurationManager.Business.Core;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using Microsoft.Win32;
 using Xunit;
@@ -25,7 +26,7 @@ namespace ConfigurationManager.Tests.Jobs
                 try
                 {
                     // 013 finds no product of that name in the Read From System file: no job runs.
-                    Assert.ThrowsAny<Exception>(() => new CM().ReadFromSystem(JobsInstalledProduct.Template(ConfigurationManagerOperation.ReadFromSystem), new CancellationTokenSource()));
+                    Assert.Throws<ProductNotFoundException>(() => new CM().ReadFromSystem(JobsInstalledProduct.Template(ConfigurationManagerOperation.ReadFromSystem), new CancellationTokenSource()));
                 }
                 finally
                 {
