@@ -1,7 +1,3 @@
-using System.Windows;
-using System.Windows.Input;
-using ConfigurationManager.Framework.SharedTypes.Classes;
-using ConfigurationManager.Messages;
 using ConfigurationManager.UIBase;
 
 namespace ConfigurationManager.Views.Dialogs
@@ -9,53 +5,11 @@ namespace ConfigurationManager.Views.Dialogs
     /// <summary>
     /// An error of a job, with Continue and Cancel (ErrorDialogVM); the caller reads ErrorResponce.
     /// </summary>
-    public partial class ErrorDialog : Window, IDialogWindow
+    public partial class ErrorDialog : DialogWindowBase
     {
         public ErrorDialog()
         {
             InitializeComponent();
-
-            // Closes when its own view model sends CloseDialogMessage, with that message's result.
-            Messenger.Default.Register<CloseDialogMessage>(x =>
-                {
-                    var message = x as CloseDialogMessage;
-                    if (message != null && message.Sender == DataContext)
-                    {
-                        Dispatcher.Invoke(() =>
-                        {
-                            DialogResult = message.Result;
-                            Close();
-                        });
-                    }
-                    return null;
-                });
-
-            PreviewKeyDown += HandleEsc;
-        }
-
-        private void HandleEsc(object sender, KeyEventArgs e)
-        {
-            if (e.Key == Key.Escape)
-            {
-                DialogResult = false;
-                Close();
-            }
-        }
-
-        public bool? ShowDialog(object owner)
-        {
-            Owner = owner as Window;
-            return ShowDialog();
-        }
-
-        public void SetDataContext(ViewModelBase viewModel)
-        {
-            DataContext = viewModel;
-        }
-
-        public void SetVisibity(bool visibity)
-        {
-            Visibility = visibity ? Visibility.Visible : Visibility.Hidden;
         }
     }
 }
