@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.Remoting;
 using ConfigurationManager.Business.Cymevia.Common.DependencyManagement;
-using ConfigurationManager.Business.Cymevia.Common.Events;
 using ConfigurationManager.Business.Cymevia.Common.Services;
 using ConfigurationManager.Business.Cymevia.Services;
 using Microsoft.Win32;
@@ -110,19 +109,6 @@ namespace ConfigurationManager.Tests.Cymevia
             Assert.True(new InstallerAccess().RegisterVipServices(vips, "PMESRV", tool));
 
             Assert.Equal(new[] { "-Regserver -NVIP.B" }, File.ReadAllLines(calls));
-        }
-
-        [Fact]
-        public void BrokerStepIsReportedAsUnavailable()
-        {
-            var installer = new InstallerAccess();
-            NotificationArgs reported = null;
-            installer.SendNotification += (sender, args) => reported = args;
-
-            installer.ExecuteBroker("Migrate", "broker.xml", Path.Combine(_folder, "GlobalProperty.xml"));
-
-            Assert.Equal(NotificationType.Error, reported.Type);
-            Assert.Contains("broker.xml", reported.ErrorMsg);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace ConfigurationManager.Tests.Setup
         {
             string marker = Guid.NewGuid().ToString("N");
 
-            GlobalLog.Log(GlobalLog.LogLevel.WARN, "Disk {0} is nearly full ({1})", "D:", marker);
+            GlobalLog.Log(GlobalLog.LogLevel.Warning, "Disk {0} is nearly full ({1})", "D:", marker);
             SetupLog.Write("Setup " + marker, true);
 
             XElement entry = FindEntry("Disk D: is nearly full (" + marker + ")");
@@ -62,7 +62,7 @@ namespace ConfigurationManager.Tests.Setup
             try
             {
                 GlobalLog.SetLogOptionBySetupXml(XElement.Parse("<Log><Switch><Debug>Off</Debug></Switch></Log>"));
-                GlobalLog.Log(GlobalLog.LogLevel.DEBUG, "Hidden " + marker);
+                GlobalLog.Log(GlobalLog.LogLevel.Debug, "Hidden " + marker);
                 GlobalLog.Log(GlobalLog.LogLevel.Info, "Shown " + marker);
             }
             finally

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using System.Xml;
 using System.Xml.Linq;
 using System.IO;
@@ -29,13 +27,7 @@ namespace Installer.InstallerUtil
             Error,
             Fatal,
             Msi,
-            Debug,
-            // Other names for the levels above, as some callers spell them. GetLogXml writes the
-            // first name, so the Level text stays "Debug", "Info", "Warning" or "Error".
-            DEBUG = Debug,
-            INFO = Info,
-            WARN = Warning,
-            Fail = Error
+            Debug
         }
 
         static private string _logFileNamePriv = null;
@@ -271,7 +263,7 @@ namespace Installer.InstallerUtil
             XElement xLog = new XElement(
                 "Log",
                 new XAttribute("Sender", callerName),
-                new XAttribute("Level", typeof(LogLevel).GetFields(BindingFlags.Public | BindingFlags.Static).First(f => level.Equals(f.GetValue(null))).Name),
+                new XAttribute("Level", level),
                 new XAttribute("Time", ts));
             // The attribute is skipped for a null message, because XAttribute rejects a null
             // value.

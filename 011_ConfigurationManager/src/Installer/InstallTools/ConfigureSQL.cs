@@ -1753,7 +1753,7 @@ namespace Installer.InstallTools
                 string sqlScriptPathandFile = Path.Combine(sqlScriptPath, sqlScriptFile);
                 if (File.Exists(sqlScriptPathandFile))
                 {
-                    GlobalLog.Log(GlobalLog.LogLevel.DEBUG, "RunScriptFromFileWithPathReplace is executing script {0}", sqlScriptPathandFile);
+                    GlobalLog.Log(GlobalLog.LogLevel.Debug, "RunScriptFromFileWithPathReplace is executing script {0}", sqlScriptPathandFile);
                     string strQuery = CommonClass.TryReadFile(sqlScriptPathandFile);
                     if (!string.IsNullOrWhiteSpace(dbName))
                     {
@@ -1769,7 +1769,7 @@ namespace Installer.InstallTools
                 }
                 else
                 {
-                    GlobalLog.Log(GlobalLog.LogLevel.WARN, "RunScriptFromFileWithPathReplace file {0} does not exist.", sqlScriptPathandFile);
+                    GlobalLog.Log(GlobalLog.LogLevel.Warning, "RunScriptFromFileWithPathReplace file {0} does not exist.", sqlScriptPathandFile);
                 }
             }
             catch (Exception e)
@@ -1799,7 +1799,7 @@ namespace Installer.InstallTools
                 }
                 else
                 {
-                    GlobalLog.Log(GlobalLog.LogLevel.WARN, "RunScriptFromFile file {0} does not exist.", sqlScriptPathandFile);
+                    GlobalLog.Log(GlobalLog.LogLevel.Warning, "RunScriptFromFile file {0} does not exist.", sqlScriptPathandFile);
                 }
             }
             catch (Exception e)
@@ -1878,7 +1878,7 @@ namespace Installer.InstallTools
         /// <param name="args">Event arguments - dumped to the log to check for error messages on failed SQL tasks</param>
         protected void OnInfoMessage(object sender, SqlInfoMessageEventArgs args)
         {
-            GlobalLog.Log(GlobalLog.LogLevel.INFO, "RunQuery recieved a message: {0}", args.Message);
+            GlobalLog.Log(GlobalLog.LogLevel.Info, "RunQuery recieved a message: {0}", args.Message);
         }
 
         /// <summary>
@@ -2875,7 +2875,7 @@ namespace Installer.InstallTools
             // This runs only on success, so the summary is logged for the drives that passed.
             foreach (DiskItem diskItem in diskItems)
             {
-                GlobalLog.Log(GlobalLog.LogLevel.INFO, "Disk: [{0}] requires {1} MB of space. {2} MB is available.", diskItem.DriveName, diskItem.SpaceRequired, diskItem.SpaceAvailable);    
+                GlobalLog.Log(GlobalLog.LogLevel.Info, "Disk: [{0}] requires {1} MB of space. {2} MB is available.", diskItem.DriveName, diskItem.SpaceRequired, diskItem.SpaceAvailable);    
             }
 
             return true;

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 
@@ -35,27 +34,8 @@ namespace ValreNex.Configuration.IONEnterprise
         private IProductRegistry _productRegistry;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="ConnectionStringProvider"/> class that reads
-        /// the installed product's registry, opened on the first lookup.
+        /// The installed product's registry, opened on the first lookup.
         /// </summary>
-        public ConnectionStringProvider()
-        {
-        }
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="ConnectionStringProvider"/> class.
-        /// </summary>
-        /// <param name="productRegistry">The registry holding the Databases key.</param>
-        public ConnectionStringProvider(IProductRegistry productRegistry)
-        {
-            if (productRegistry == null)
-            {
-                throw new ArgumentNullException("productRegistry");
-            }
-
-            _productRegistry = productRegistry;
-        }
-
         private IProductRegistry ProductRegistry
         {
             get { return _productRegistry ?? (_productRegistry = new ProductRegistry()); }
