@@ -18,7 +18,6 @@ namespace ConfigurationManager.Tests.Core
     /// ZipHelper and read back with DataContractJsonSerializer by ZipHelper and 013's
     /// ValidateArchive.
     /// </summary>
-    [Collection("Core singletons")]
     public class CoreArchiveTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "CoreArchiveTests." + Guid.NewGuid().ToString("N"));

@@ -15,7 +15,6 @@ namespace ConfigurationManager.Tests.Core
     /// 013's EntityJobManager over a small job file written beside the 013 assembly (the
     /// SystemStatus file, which 013 reads as JobFileType.NonProd); a file found there is restored.
     /// </summary>
-    [Collection("Core singletons")]
     public class CoreEntityJobManagerTests : IDisposable
     {
         private readonly string _jobFile = Path.Combine(Path.GetDirectoryName(typeof(EntityJobManager).Assembly.Location), FilePathResolver.GetFileName(JobFileType.NonProd));

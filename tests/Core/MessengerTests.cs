@@ -4,7 +4,6 @@ using Xunit;
 
 namespace ConfigurationManager.Tests.Core
 {
-    [Collection("Core singletons")]
     public class CoreMessengerTests
     {
         private class CoreTestMessage

@@ -9,7 +9,6 @@ namespace ConfigurationManager.Tests.Core
     /// ProductIdentifier over a product stood up as registry keys. The release is above any real
     /// one, so it is the installed version while the test runs.
     /// </summary>
-    [Collection("Core singletons")]
     public class CoreProductIdentifierTests : IDisposable
     {
         private const string ProductKey = @"SOFTWARE\Zallanex Electric\Power Monitoring Expert";

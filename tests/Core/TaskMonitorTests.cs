@@ -3,7 +3,6 @@ using Xunit;
 
 namespace ConfigurationManager.Tests.Core
 {
-    [Collection("Core singletons")]
     public class CoreTaskMonitorTests
     {
         [Fact]

@@ -83,7 +83,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
             {
                 // For archive databases, the single name is replaced by the user's selection,
                 // which must arrive as a string array.
-                databasesToRestore = (string[])Messenger.Default.Notify(SharedMessageTypes.GetSelectedArchiveDatabases, null);
+                databasesToRestore = (string[])Messenger.Default.Notify(SharedMessageTypes.GetSelectedArchiveDatabases);
             }
             // Kept for ProgressEventHandler, which passes it on with each status update.
             _cts = cts;
