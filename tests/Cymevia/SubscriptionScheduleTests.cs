@@ -1,7 +1,9 @@
 using System;
+using System.Data.SqlClient;
 using System.Reflection;
 using ConfigurationManager.Business.Cymevia.Common.Models;
 using ConfigurationManager.Business.Cymevia.Services;
+using ConfigurationManager.Tests.Jobs;
 using ValreNex.Scheduling;
 using Xunit;
 
@@ -73,6 +75,17 @@ namespace ConfigurationManager.Tests.Cymevia
         }
 
         [Fact]
+        public void MonthlyScheduleKeepsItsCalendarDays()
+        {
+            var subscription = new SubscriptionSchedule { Frequency = SubscriptionSchedule.FrequencyType.Monthly, CalendarDayString = "1, 15, 28", StartTime = new TimeSpan(7, 0, 0) };
+
+            Schedule schedule = ToSchedule(subscription);
+            Assert.Equal(Schedule.Recurrence.Monthly, schedule.RecurrenceType);
+            Assert.Equal("1, 15, 28", schedule.DaysString);
+            Assert.Equal(new[] { 1, 15, 28 }, ToSubscription(schedule).CalendarDays);
+        }
+
+        [Fact]
         public void HourlyScheduleKeepsOnlyItsMinuteOffset()
         {
             var subscription = new SubscriptionSchedule
@@ -88,6 +101,20 @@ namespace ConfigurationManager.Tests.Cymevia
 
             SubscriptionSchedule back = ToSubscription(schedule);
             Assert.Equal(SubscriptionSchedule.HourlyFrequency.QuarterTo, back.Hourly);
+        }
+
+        [Fact]
+        public void ShippedConfigurationGivesTheSchedulerDatabaseConnection()
+        {
+            using (new JobsInstalledProduct())
+            {
+                // SchedulerAccess reaches the scheduler database through 005's NomAccessor, whose
+                // connection string comes from Configuration.dat in the program folder.
+                var builder = new SqlConnectionStringBuilder(NomAccessor.DefaultConnectionString);
+
+                Assert.Equal("127.0.0.1,1", builder.DataSource);
+                Assert.Equal("ION_Network", builder.InitialCatalog);
+            }
         }
 
         [Fact]

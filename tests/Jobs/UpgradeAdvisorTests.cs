@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
+using ConfigurationManager.Product.Business.Jobs.Helpers;
 using Xunit;
 
 namespace ConfigurationManager.Tests.Jobs
@@ -28,8 +29,14 @@ namespace ConfigurationManager.Tests.Jobs
 
                 Advisor().GetSourceAndTargetVersions(versions, new CancellationTokenSource());
 
-                Assert.Equal("8.2", versions.Components.Single(c => c.Type == "TargetVersions").ComponentItems.Single().GetAttributeValue("TargetVersions"));
-                Assert.Equal("Power Monitoring Expert8.2", versions.Components.Single(c => c.Type == "SourceVersion").ComponentItems.Single().GetAttributeValue("SourceVersion"));
+                string target = versions.Components.Single(c => c.Type == "TargetVersions").ComponentItems.Single().GetAttributeValue("TargetVersions");
+                string source = versions.Components.Single(c => c.Type == "SourceVersion").ComponentItems.Single().GetAttributeValue("SourceVersion");
+                // The installed version is the latest one, and the shipped version data knows both
+                // as System Status (source) and the Upgrade Advisor (target) look them up.
+                Assert.Equal("Power Monitoring Expert8.2", source);
+                Assert.Equal(source, target);
+                Assert.NotEmpty(CYMEVIAProductVersionInfo.GetProductInfo(source, "ComputerHardwareRequirements", string.Empty)["Processor"]);
+                Assert.NotEmpty(CYMEVIAProductVersionInfo.GetProductInfo(target, "SoftwareVersionsAndEditions", string.Empty)["OsVersion"]);
             }
         }
 
@@ -42,7 +49,7 @@ namespace ConfigurationManager.Tests.Jobs
                 // items (data name, value, expected value, expected procedure, item type).
                 var analyzed = new ComponentCollection<Component>();
                 var versions = new Component { Type = "SourceAndTargetVersion" };
-                versions.ComponentItems.Add(new ComponentItem { Name = "TargetVersion", DisplayName = "8.2" });
+                versions.ComponentItems.Add(new ComponentItem { Name = "TargetVersion", DisplayName = "Power Monitoring Expert8.2" });
                 analyzed.Components.Add(versions);
                 var hardware = new Component { Type = "Computer Hardware Status" };
                 var item = new ComponentItem { Name = "Processor Info" };

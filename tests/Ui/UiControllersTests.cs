@@ -31,7 +31,7 @@ namespace ConfigurationManager.Tests.Ui
         }
 
         [Fact]
-        public void AddNotes_WritesTheNotesComponentIntoTheArchiveDirectory_AndMarksTheNotesSaved()
+        public void AddNotes_WritesTheNotesComponentIntoTheArchiveDirectory_WithoutMarkingTheNotesSaved()
         {
             var notes = new List<Note> { new Note("Pump", "Valve replaced", "Ann") { Date = new DateTime(2024, 3, 1, 10, 20, 30) } };
             Messenger.Default.Register(SharedMessageTypes.GetNotes, o => notes.ToList());
@@ -45,7 +45,8 @@ namespace ConfigurationManager.Tests.Ui
             // The Notes tab reads the attributes back by position: date, subject, content, person.
             Assert.Equal(new[] { "03/01/2024 10:20:30", "Pump", "Valve replaced", "Ann" }, saved.ComponentItems.Single().Attributes.Select(a => a.Value));
             Assert.Empty(collection.Components);
-            Assert.True(notes[0].IsProcessed);
+            // Marked only once the whole save succeeded (SaveToArchiveController).
+            Assert.False(notes[0].IsProcessed);
         }
 
         [Fact]

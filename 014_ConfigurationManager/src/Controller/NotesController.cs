@@ -26,7 +26,8 @@ namespace ConfigurationManager.Controller
         /// <summary>
         /// Puts the notes into the collection as one "Notes" component, filling one the collection
         /// already has, and lets the business layer write it into the archive directory (which takes
-        /// the component out of the collection again). Without notes nothing is written.
+        /// the component out of the collection again). Without notes nothing is written. The notes
+        /// are marked saved by UpdateNotesProcessing once the archive exists.
         /// </summary>
         public void AddNotes(ComponentCollection<Component> coll, string ArchiveDirectory, CancellationTokenSource cts)
         {
@@ -48,7 +49,6 @@ namespace ConfigurationManager.Controller
             }
 
             ProductActivator.ProductActivator.GetNotesImplementation(ConfigurationManagerUseCases.SaveToArchive).AddNotes(coll, ArchiveDirectory, cts);
-            UpdateNotesProcessing();
         }
 
         /// <summary>

@@ -70,8 +70,9 @@ namespace ConfigurationManager.Controller
                 ConfigManager.SaveToArchive(archivePath, componentCollection, cts);
 
                 // Runs only after every earlier step succeeded; a throw anywhere above leaves the
-                // attachment state unchanged.
+                // attachment and notes state unchanged.
                 UpdateAttachmentState();
+                _notesController.UpdateNotesProcessing();
             }
             finally
             {

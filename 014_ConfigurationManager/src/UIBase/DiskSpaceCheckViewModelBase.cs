@@ -47,6 +47,25 @@ namespace ConfigurationManager.UIBase
         }
 
         /// <summary>
+        /// Runs a report's export (System Status, Upgrade Advisor) with the disk space requests
+        /// answered while it runs, as for Save To Archive; a report holds no database.
+        /// </summary>
+        protected void ExportReport(Action export)
+        {
+            RegistryDiskSpaceMessage();
+            Messenger.Default.Register(SharedMessageTypes.GetDiskConsumptionInBytesForDatabasesToBeSaved, arg => 0L);
+            try
+            {
+                export();
+            }
+            finally
+            {
+                UnregistryDiskSpaceMessage();
+                Messenger.Default.UnRegister(SharedMessageTypes.GetDiskConsumptionInBytesForDatabasesToBeSaved);
+            }
+        }
+
+        /// <summary>
         /// Enough space goes on without asking; otherwise the disk space dialog asks the user, on
         /// the UI thread, whether to continue.
         /// </summary>

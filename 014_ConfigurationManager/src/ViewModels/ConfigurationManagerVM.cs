@@ -342,6 +342,7 @@ namespace ConfigurationManager.ViewModels
                 Attachments = new AttachmentsUCVM(attachmentsController);
                 UpgradeAdvisor = new UpgradeAdvisorVM(upgradeAdvisorController);
                 SystemStatus = new SystemStatusUCVM(systemStatusController);
+                SystemStatus.UpdateCommand = new RelayCommand(data => GetSystemStatusDetails());
 
                 // Subscribe to events
                 Application.Current.MainWindow.Closing += MainWindow_Closing;

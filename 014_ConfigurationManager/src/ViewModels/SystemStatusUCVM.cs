@@ -28,7 +28,7 @@ namespace ConfigurationManager.ViewModels
     ///     Responsible in triggering the gathering of system information
     ///     Attach file for analyzing.
     /// </summary>
-    public class SystemStatusUCVM : ViewModelBase
+    public class SystemStatusUCVM : DiskSpaceCheckViewModelBase
     {
         #region Data_Members
 
@@ -56,8 +56,7 @@ namespace ConfigurationManager.ViewModels
         /// <param name="controller">The controller.</param>
         public SystemStatusUCVM(ISystemStatusController controller)
         {
-            // Only AttachCommand is created here; UpdateCommand stays null until its setter is
-            // used.
+            // Only AttachCommand is created here; the main window's view model sets UpdateCommand.
             _controller = controller;
             // Starts empty rather than null so the bound text is blank before the first gather.
             currentDateAndTime = string.Empty;
@@ -203,6 +202,7 @@ namespace ConfigurationManager.ViewModels
             }
 
             string fileName = Path.Combine(directory.FullName, GetSystemStatusFileName().ToString());
+            ExportReport(() => systemStatus.Save(fileName, InvariantComponents, cts));
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace ConfigurationManager.ViewModels
     /// <summary>
     /// Up-gradation advisor
     /// </summary>
-    public class UpgradeAdvisorVM : ViewModelBase
+    public class UpgradeAdvisorVM : DiskSpaceCheckViewModelBase
     {
         #region Data_Members
         private IUpgradeAdvisorController _controller;
@@ -70,9 +70,8 @@ namespace ConfigurationManager.ViewModels
             _analyzeCommand = new RelayCommand(Analyze);
             _exportCommand = new RelayCommand(Save);
             _attachCommand = new RelayCommand(Attach);
-            // Registered in the constructor, so every instance receives disk-space messages and
-            // archived report data.
-            Messenger.Default.Register<DiskSpaceMessage>(ShowDiskSpaceValidationMessage);
+            // Registered in the constructor, so every instance receives archived report data. The
+            // disk-space requests are answered only while Save exports.
             Messenger.Default.Register(SharedMessageTypes.GetAnalyzedUpgradeData, LoadAnalzedDataFromArchive);
         }
 
@@ -318,7 +317,7 @@ namespace ConfigurationManager.ViewModels
             Component targetVersions = new Component { Type = "SourceAndTargetVersion" };
 
             ComponentItem sourceTargetitem = new ComponentItem();
-            sourceTargetitem.Name = "SourceVersoin";
+            sourceTargetitem.Name = "SourceVersion";
             // Reads CurrentCYMEVIAVersion and SelectedVersion at call time; PopulateTargetversions
             // sets both, so it has to run first or both items carry null.
             sourceTargetitem.DisplayName = CurrentCYMEVIAVersion;
@@ -367,10 +366,10 @@ namespace ConfigurationManager.ViewModels
             // Exports InvariantComponents, which is null until Analyze has run. Data loaded
             // through LoadAnalzedDataFromArchive only fills the view, so it is not what gets
             // exported.
-            advisor.Save(
+            ExportReport(() => advisor.Save(
                 nameForFile,
                 InvariantComponents,
-                cts);
+                cts));
         }
 
         /// <summary>

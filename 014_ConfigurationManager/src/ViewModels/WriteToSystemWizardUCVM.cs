@@ -119,8 +119,6 @@ namespace ConfigurationManager.ViewModels
             {
                 if (CurrentPage == _componentPage)
                 {
-                    // The system status is shown beside the components on the confirmation page.
-                    _configManagerUiController.GetSystemStatusDetails();
                     CurrentPage = _confirmationPage;
                 }
                 else if (CurrentPage == _confirmationPage)

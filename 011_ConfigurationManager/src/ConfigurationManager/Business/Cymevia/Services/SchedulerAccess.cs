@@ -300,14 +300,15 @@ namespace ConfigurationManager.Business.Cymevia.Services
         }
 
         /// <summary>
-        /// For MonthlyByCalendarDay the days string is the calendar-day string. For weekly and
-        /// monthly-relative schedules it is the DayOfWeek number, with Sunday as 0, so Wednesday
-        /// gives "3". Otherwise it is empty. GetWeekDay reads the number back.
+        /// For Monthly and MonthlyByCalendarDay the days string is the calendar-day string. For
+        /// weekly and monthly-relative schedules it is the DayOfWeek number, with Sunday as 0, so
+        /// Wednesday gives "3". Otherwise it is empty. GetWeekDay reads the number back.
         /// </summary>
         private static string GetDaysString(SubscriptionSchedule schedule)
         {
             switch (schedule.Frequency)
             {
+                case SubscriptionSchedule.FrequencyType.Monthly:
                 case SubscriptionSchedule.FrequencyType.MonthlyByCalendarDay:
                     return schedule.CalendarDayString;
                 case SubscriptionSchedule.FrequencyType.MonthlyRelative:
