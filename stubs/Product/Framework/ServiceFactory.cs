@@ -1,9 +1,8 @@
 // Stand-in for ServiceFactory of the product's "Framework" service library (the WCF client
-// factory), which is not available. Only the members 009 uses: ServiceFactory(),
-// ServiceFactory(string clientName), T ResolveService<T>(), IDisposable.
+// factory), which is not available. Only the members 009 uses: ServiceFactory(string clientName),
+// T ResolveService<T>(), IDisposable.
 // Clients are WCF channels made by ChannelFactory<T> from the application's configuration
-// (system.serviceModel/client): the client name is the endpoint configuration name; without a
-// name the one endpoint configured for the contract is used ("*").
+// (system.serviceModel/client): the client name is the endpoint configuration name.
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
@@ -15,13 +14,9 @@ namespace Framework.Common.ClientServices
         private readonly string _endpointConfigurationName;
         private readonly List<ICommunicationObject> _opened = new List<ICommunicationObject>();
 
-        public ServiceFactory() : this(null)
-        {
-        }
-
         public ServiceFactory(string clientName)
         {
-            _endpointConfigurationName = string.IsNullOrEmpty(clientName) ? "*" : clientName;
+            _endpointConfigurationName = clientName;
         }
 
         public T ResolveService<T>()

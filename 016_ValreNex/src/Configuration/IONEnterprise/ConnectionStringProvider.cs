@@ -22,13 +22,11 @@ namespace ValreNex.Configuration.IONEnterprise
         private const int DEFAULT_TIMEOUT_SECONDS = 30;
 
         /// <summary>
-        /// Other spellings of the same aliases, looked up when the alias itself has no key.
+        /// Another spelling of an alias, looked up when the alias itself has no key.
         /// </summary>
         private static readonly Dictionary<string, string> AlternateAliases = new Dictionary<string, string>
         {
-            { "IONNetwork", "ION_Network" },
-            { "IONDatabase", "ION_Database" },
-            { "SystemLog", "ION_SystemLog" }
+            { "IONNetwork", "ION_Network" }
         };
 
         private IProductRegistry _productRegistry;
