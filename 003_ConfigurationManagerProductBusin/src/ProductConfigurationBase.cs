@@ -3,7 +3,6 @@ using ConfigurationManager.Business.Core;
 using ConfigurationManager.Business.Utilities;
 using System;
 using ConfigurationManager.Framework.SharedTypes.Enums;
-using ConfigurationManager.Framework.SharedTypes.Localization;
 using ConfigurationManager.Product.Business.Jobs.Exceptions;
 using ConfigurationManager.Product.Business.Jobs.Localization;
 using System.Collections;

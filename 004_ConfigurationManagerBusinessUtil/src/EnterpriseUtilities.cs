@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using ConfigurationManager.Framework.SharedTypes;
 using ConfigurationManager.Business.Cymevia.Common.Services;
-using ConfigurationManager.Framework.SharedTypes.Diagnostics;
 using ConfigurationManager.Business.Cymevia.Common.DependencyManagement;
 using System.Collections.Generic;
 using ConfigurationManager.Framework.SharedTypes.Log;

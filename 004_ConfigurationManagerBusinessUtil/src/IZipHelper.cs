@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Ionic.Zip;
-using ConfigurationManager.Business.Common;
 using System.Xml.Serialization;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
-using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel.Actions;
 using System.Threading;
 
 namespace ConfigurationManager.Business.Utilities

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Classes;
-using ConfigurationManager.Business.Cymevia.Common.CYMEVIAModel.Whitelist;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 
 namespace ConfigurationManager.Business.Core

@@ -1,6 +1,5 @@
 using System.Threading;
 using ConfigurationManager.Framework.SharedTypes.Classes;
-using ConfigurationManager.Business.Cymevia.Common.CYMEVIAModel.Whitelist;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 
 namespace ConfigurationManager.Business.Core

@@ -1,6 +1,5 @@
 using System.Threading;
 using ConfigurationManager.Framework.SharedTypes.Enums;
-using ConfigurationManager.Business.Cymevia.Common.CYMEVIAModel.Whitelist;
 using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 

@@ -1,5 +1,4 @@
 using System;
-using ConfigurationManager.Framework.SharedTypes.Messages.Request;
 using System.Reflection;
 using ConfigurationManager.Business.Utilities;
 using ConfigurationManager.Business.Cymevia.Common.DependencyManagement;

@@ -3,7 +3,6 @@ using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Constants;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.FileHandles;
-using ConfigurationManager.Framework.SharedTypes.Globals;
 using ConfigurationManager.Framework.SharedTypes.Log;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using ConfigurationManager.Product.Business.Jobs.Localization;
 using ConfigurationManager.Product.Business.Jobs.Utilities;
 using ConfigurationManager.Framework.SharedTypes.Constants;
 using System.Threading;
-using ConfigurationManager.Framework.SharedTypes.Serializers;
 using System.Data;
 using ConfigurationManager.Business.Utilities;
 

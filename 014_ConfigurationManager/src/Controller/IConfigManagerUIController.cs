@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Threading;
 using ConfigurationManager.Framework.SharedTypes.Enums;
-using ConfigurationManager.Framework.SharedTypes.Extensions;
 using ConfigurationManager.Framework.SharedTypes.Utilities;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
-using ConfigurationManager.Framework.SharedTypes.Extensions;
 using ConfigurationManager.Framework.SharedTypes.Utilities;
 using ConfigurationManager.UIBase;
 using ConfigurationManager.ViewModels;
 using ConfigurationManager.Model;
 using ConfigurationManager.Messages;
 using ConfigurationManager.Localization;
-using ConfigurationManager.Framework.SharedTypes.Logging;
 using System.Threading;
 
 namespace ConfigurationManager.Controller

@@ -1,7 +1,6 @@
 using System.Linq;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Messages;
-using ConfigurationManager.Framework.SharedTypes.Logging;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using System.Threading;

@@ -1,6 +1,5 @@
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Messages;
-using ConfigurationManager.Framework.SharedTypes.Logging;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using System.Threading;

@@ -1,6 +1,5 @@
 using System.Windows;
 using ConfigurationManager.Framework.SharedTypes.Enums;
-using ConfigurationManager.Framework.SharedTypes.Extensions;
 using ConfigurationManager.Framework.SharedTypes.Utilities;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
@@ -10,7 +9,6 @@ using ConfigurationManager.Utilities;
 using ConfigurationManager.ViewModels;
 using ConfigurationManager.Messages;
 using ConfigurationManager.Framework.SharedTypes.Classes;
-using ConfigurationManager.Framework.SharedTypes.Logging;
 using ConfigurationManager.Properties;
 
 namespace ConfigurationManager.Controller

@@ -4,7 +4,6 @@ using ConfigurationManager.Localization;
 using ConfigurationManager.Messages;
 using ConfigurationManager.ProductActivator;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
-using ConfigurationManager.Framework.SharedTypes.Logging;
 
 namespace ConfigurationManager.Controller
 {

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Enums;
-using ConfigurationManager.Framework.SharedTypes.Extensions;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Utilities;
 using ConfigurationManager.UIBase;

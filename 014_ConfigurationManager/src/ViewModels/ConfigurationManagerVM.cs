@@ -13,7 +13,6 @@ using ConfigurationManager.ProductActivator;
 using ConfigurationManager.UIBase;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Framework.SharedTypes.Enums;
-using ConfigurationManager.Framework.SharedTypes.Exceptions;
 using ConfigurationManager.Framework.SharedTypes.Constants;
 using ConfigurationManager.Framework.SharedTypes.Log;
 using ConfigurationManager.Framework.SharedTypes.Messages;

@@ -22,7 +22,6 @@ namespace ConfigurationManager.ViewModels
     using Component = ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel.Component;
     using ConfigurationManager.Framework.SharedTypes.Constants;
     using ConfigurationManager.Framework.SharedTypes.Enums;
-    using ConfigurationManager.Framework.SharedTypes.Exceptions;
     using ConfigurationManager.Framework.SharedTypes.Interfaces;
     using ConfigurationManager.Framework.SharedTypes.Log;
     using ConfigurationManager.Framework.SharedTypes.Messages;
