@@ -141,7 +141,8 @@ namespace ValreNex.Utilities
         private char[] m_RemoveAtValueEnd = new char[] { ' ', '\'', '"' };
 
         /// <summary>
-        /// A parameter with no value is stored as "true" and is not recorded as explicit.
+        /// A parameter with no value is stored as "true", or as the ArgumentValue an ArgumentParsed
+        /// handler supplies with UpdateImplicitValue set, and is not recorded as explicit.
         /// </summary>
         private void AddParameter(string parameter, string val)
         {
