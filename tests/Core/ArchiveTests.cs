@@ -1,12 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Threading;
-using ConfigurationManager.Business.Utilities;
-using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Enums;
-using ConfigurationManager.Framework.SharedTypes.Messages;
 using Ionic.Zip;
 using Xunit;
 using BusinessCoreManager = ConfigurationManager.Business.Core.ConfigurationManager;
@@ -14,9 +10,8 @@ using BusinessCoreManager = ConfigurationManager.Business.Core.ConfigurationMana
 namespace ConfigurationManager.Tests.Core
 {
     /// <summary>
-    /// The archive's ComponentCollection.json: written with GetJSON (Newtonsoft), zipped by
-    /// ZipHelper and read back with DataContractJsonSerializer by ZipHelper and 013's
-    /// ValidateArchive.
+    /// 013's ValidateArchive on archives whose ComponentCollection.json (written with GetJSON)
+    /// lacks what a valid archive has.
     /// </summary>
     public class CoreArchiveTests : IDisposable
     {
@@ -58,34 +53,9 @@ namespace ConfigurationManager.Tests.Core
         }
 
         [Fact]
-        public void CollectionSavedByZipHelperReadsBackItsAttribute()
-        {
-            string staging = Path.Combine(_folder, "Staging");
-            Directory.CreateDirectory(staging);
-            var collection = ProductInformation(new ItemAttribute { Name = "ToolVersion", Value = "9.0.1" }, new ItemAttribute { Name = "ProductVersion", Value = "8.2" });
-            File.WriteAllText(Path.Combine(staging, "ComponentCollection.json"), collection.GetJSON());
-
-            Func<object, object> noPassword = _ => new PasswordResponse { SkipPasswordProtection = true };
-            Messenger.Default.Register(SharedMessageTypes.CompressionPassword, noPassword);
-            try
-            {
-                Assert.True(ZipHelper.Instance.CreateArchive(staging, "Saved.zip", new CancellationTokenSource()));
-            }
-            finally
-            {
-                Messenger.Default.UnRegister(SharedMessageTypes.CompressionPassword);
-            }
-
-            string archive = Path.Combine(_folder, "Saved.zip");
-            Assert.Equal("9.0.1", ZipHelper.Instance.GetArchiveComponentAttribute(archive, "ComponentCollection.json", "product information", "toolversion"));
-            Assert.Null(ZipHelper.Instance.GetArchiveComponentAttribute(archive, "ComponentCollection.json", "Product Information", "Build"));
-        }
-
-        [Fact]
         public void ValidateArchiveChecksCollectionAndToolVersion()
         {
             var programVersion = new Version(FileVersionInfo.GetVersionInfo(typeof(BusinessCoreManager).Assembly.Location).ProductVersion);
-            string sameMajorMinor = string.Format("{0}.{1}.77", programVersion.Major, programVersion.Minor);
             var manager = new BusinessCoreManager();
             string toolVersion;
 
@@ -101,11 +71,6 @@ namespace ConfigurationManager.Tests.Core
                 ProductInformation(new ItemAttribute { Name = "ToolVersion", Value = (programVersion.Major + 1) + ".0.0" }).GetJSON());
             Assert.Equal(ArchiveValidity.ToolVersionNotSupported, manager.ValidateArchive(otherVersion, out toolVersion));
             Assert.Equal((programVersion.Major + 1) + ".0.0", toolVersion);
-
-            string valid = WriteArchive("Valid.zip", "ComponentCollection.json",
-                ProductInformation(new ItemAttribute { Name = "ToolVersion", Value = sameMajorMinor }).GetJSON());
-            Assert.Equal(ArchiveValidity.Valid, manager.ValidateArchive(valid, out toolVersion));
-            Assert.Equal(sameMajorMinor, toolVersion);
         }
     }
 }

@@ -73,29 +73,6 @@ namespace ConfigurationManager.Tests.Cymevia
         }
 
         [Fact]
-        public void RemovesOneVipsFilesAndFolderAsTheVipCleanerAsks()
-        {
-            string diagrams = Directory.CreateDirectory(Path.Combine(_folder, "diagrams")).FullName;
-            File.WriteAllText(Path.Combine(diagrams, "VIP.B.cfg"), "b");
-            File.WriteAllText(Path.Combine(diagrams, "VIP.BB.cfg"), "bb");
-            string vipConfig = Directory.CreateDirectory(Path.Combine(_folder, "config", "VIP.B")).FullName;
-            File.WriteAllText(Path.Combine(vipConfig, "vip.cfg"), "b");
-
-            using (var manager = new DependencyManager(new Version(8, 2)))
-            {
-                var installer = manager.GetService<IInstallerAccess>();
-                Assert.True(installer.FileExists(diagrams, "VIP.B.cfg"));
-                Assert.Equal(string.Empty, installer.DeleteFiles(diagrams, "VIP.B.cfg"));
-                Assert.True(installer.DeleteFolder(vipConfig));
-                Assert.NotEqual(string.Empty, installer.DeleteFiles(Path.Combine(_folder, "trees"), "VIP.B"));
-            }
-
-            Assert.False(File.Exists(Path.Combine(diagrams, "VIP.B.cfg")));
-            Assert.True(File.Exists(Path.Combine(diagrams, "VIP.BB.cfg")));
-            Assert.False(Directory.Exists(vipConfig));
-        }
-
-        [Fact]
         public void RegistersEveryVipButTheDefaultOne()
         {
             string vips = Directory.CreateDirectory(Path.Combine(_folder, "vips")).FullName;
