@@ -31,6 +31,8 @@ namespace ConfigurationManager.Tests.Ui
 
         public void Dispose()
         {
+            // Each manager registers on Messenger.Default; none outlives its test.
+            Messenger.Default.UnRegister<OperationCompleteMessage>();
             foreach (string key in Enumerable.Reverse(_createdKeys))
             {
                 Registry.LocalMachine.DeleteSubKeyTree(key, false);
