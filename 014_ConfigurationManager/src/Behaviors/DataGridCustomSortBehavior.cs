@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Interactivity;
 using System.Windows.Media;
@@ -103,6 +104,9 @@ namespace ConfigurationManager.Behaviors
             {
                 column.SortDirection = null;
             }
+            // A comparer sort (the Attachments grid's Size column) is cleared as well.
+            var view = CollectionViewSource.GetDefaultView(_dataGrid.ItemsSource) as ListCollectionView;
+            if (view != null) view.CustomSort = null;
             _dataGrid.Items.SortDescriptions.Clear();
             _dataGrid.Items.Refresh();
         }
