@@ -543,6 +543,7 @@ namespace ConfigurationManager.ViewModels
             // This replaces the BackupSize computed from the system components with the size of
             // the chosen file.
             BackupSize = byteToRespectiveKBMBGBConverter(fileInfo.Length, true);
+            NotifyPropertyChanged(() => BackupSize);
         }
 
         /// <summary>
