@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using ConfigurationManager.Business.Cymevia.Common.Services;
+using ConfigurationManager.Business.Cymevia.Services.InstallerSupport;
 using Installer.InstallTools;
 using Installer.InstallerUtil;
 using Interop.PMLProductInfo;
@@ -117,14 +120,42 @@ namespace ConfigurationManager.Business.Cymevia.Services
         }
 
         /// <summary>
-        /// The broker runs on the installer engine (ConfigurationManagerRequest) and its global
-        /// property store, which holds the product-key state; neither is part of this build, so the
-        /// broker step is reported as failed to the caller.
+        /// Loads the installation's global properties into a GlobalPropertyStore (the file holds its
+        /// encrypted export) and runs every request of the broker file, each element with a Method
+        /// child, through ConfigurationManagerRequest, with this service as the parent that receives
+        /// status and errors. The requests share the store's exported global element, naming the
+        /// broker file, as their client request, and one step count over the whole broker. A relative
+        /// broker file name is taken from the program folder. A broker or global property file that
+        /// cannot be read is notified as an error, and nothing runs.
         /// </summary>
         public void ExecuteBroker(string jobName, string brokerFileName, string globalPropertyFilePath)
         {
-            NotifyError(string.Format("The broker {0} cannot run: the installer engine is not available.", brokerFileName),
-                        jobName, brokerFileName, string.Empty, "InstallerAccess");
+            XElement broker;
+            XElement clientRequest;
+            try
+            {
+                broker = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, brokerFileName));
+                clientRequest = new GlobalPropertyStore(XElement.Load(globalPropertyFilePath), true).GlobalElement;
+                if (clientRequest == null)
+                    throw new InvalidDataException("the global properties could not be exported (see the installer log).");
+                clientRequest.SetAttributeValue("FileName", brokerFileName);
+            }
+            catch (Exception ex)
+            {
+                NotifyError(string.Format("The broker {0} cannot run: {1}", brokerFileName, ex.Message),
+                            jobName, brokerFileName, string.Empty, "InstallerAccess");
+                return;
+            }
+
+            var requests = broker.DescendantsAndSelf().Where(e => e.Element("Method") != null).ToList();
+            var totalMethods = requests.Sum(r => r.Element("Method").Elements().Count());
+            var executedMethods = 0;
+            for (var i = 0; i < requests.Count; i++)
+            {
+                var request = new ConfigurationManagerRequest(this, jobName, requests[i], clientRequest, i, executedMethods, totalMethods);
+                request.DoJob();
+                executedMethods = request.ExecutedFunctions;
+            }
         }
 
         public bool RunExecutableWithExitCode(string cmd, string args, int failExitCodeAbove)

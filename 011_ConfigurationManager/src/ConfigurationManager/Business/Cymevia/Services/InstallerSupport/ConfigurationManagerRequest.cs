@@ -124,7 +124,7 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
             }
             catch (Exception ex)
             {
-                GlobalLog.Log(GlobalLog.LogLevel.WARN, string.Format("Exception in {0}: \r\n{1}", Name, ex.Message), RequestElement);
+                GlobalLog.Log(GlobalLog.LogLevel.Warning, string.Format("Exception in {0}: \r\n{1}", Name, ex.Message), RequestElement);
                 // Exceptions are logged as warnings and mark the return element failed.
                 // NotifyError is not called for them.
                 SetReturnElementFail("Exception encountered during processing", null);

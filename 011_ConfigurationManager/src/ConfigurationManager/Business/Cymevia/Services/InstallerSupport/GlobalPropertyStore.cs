@@ -1951,12 +1951,12 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
             {
                 // Returns null instead of a partial element, and GlobalElement and GlobalEncrypted
                 // pass that null on.
-                GlobalLog.Log(this, GlobalLog.LogLevel.Fail, "ExportGlobalToXml has Null Reference exception: " + ex);
+                GlobalLog.Log(this, GlobalLog.LogLevel.Error, "ExportGlobalToXml has Null Reference exception: " + ex, (XElement)null);
                 return null;
             }
             catch (ApplicationException ex)
             {
-                GlobalLog.Log(this, GlobalLog.LogLevel.Fail, "ExportGlobalToXml has exception: " + ex);
+                GlobalLog.Log(this, GlobalLog.LogLevel.Error, "ExportGlobalToXml has exception: " + ex, (XElement)null);
                 return null;
             }
         }
@@ -2533,11 +2533,11 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
             {
                 // Logs and returns normally, leaving the properties assigned before the failure in
                 // place.
-                GlobalLog.Log(this, GlobalLog.LogLevel.Fail, "SetValueByXml Null Reference exception" + ex, (XElement)null);
+                GlobalLog.Log(this, GlobalLog.LogLevel.Error, "SetValueByXml Null Reference exception" + ex, (XElement)null);
             }
             catch (ApplicationException ex)
             {
-                GlobalLog.Log(this, GlobalLog.LogLevel.Fail, "SetValueByXml Application exception" + ex, (XElement)null);
+                GlobalLog.Log(this, GlobalLog.LogLevel.Error, "SetValueByXml Application exception" + ex, (XElement)null);
             }
         }
 
