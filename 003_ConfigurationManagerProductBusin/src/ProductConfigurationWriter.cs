@@ -248,6 +248,7 @@ namespace ConfigurationManager.Product.Business.Jobs
 
 			ZipHelper.Instance.ResetArchivePaths();
 			ZipHelper.Instance.ArchiveFilePath = archiveFilePath;
+			ComponentCollectionHelper.ArchiveComponentCollection = null;
 
 			// Cleared before any job runs. Any value present after the loop was set while loading
 			// this archive.

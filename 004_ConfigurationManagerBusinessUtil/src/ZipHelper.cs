@@ -782,10 +782,7 @@ namespace ConfigurationManager.Business.Utilities
                 var entries = archive.SelectEntries("*.*", dirPath);
                 foreach (var entry in entries)
                 {
-
-                    // This is a substring test on the full entry path, so every selected entry
-                    // whose path contains fileName is removed: "a.txt" also matches "data.txt".
-                    if (entry.FileName.Contains(fileName))
+                    if (Path.GetFileName(entry.FileName) == fileName)
                     {
                         if (!string.IsNullOrEmpty(_lastPassword))
                         {

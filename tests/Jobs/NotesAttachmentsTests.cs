@@ -16,7 +16,8 @@ namespace ConfigurationManager.Tests.Jobs
     /// <summary>
     /// Notes and attachments through 013's NotesManager and AttachmentManager (the "Note" and
     /// "Attachment" products of the shipped common job file), as 014's controllers use them: written
-    /// into the archive folder before Save To Archive, then changed in the loaded archive.
+    /// into the archive folder before Save To Archive, then changed in the loaded archive; then a
+    /// second archive loaded in the same run.
     /// </summary>
     public class JobsNotesAttachmentsTests
     {
@@ -45,13 +46,18 @@ namespace ConfigurationManager.Tests.Jobs
             return value;
         }
 
+        private static string ArchiveInformation(string archive)
+        {
+            return JsonConvert.SerializeObject(ReadEntry<List<Component>>(archive, "ComponentCollection.json").Single(c => c.Type == "Archive Information"));
+        }
+
         [Fact]
         public void NotesAndAttachmentsAreSavedThenAddedAndRemovedInTheLoadedArchive()
         {
             using (var product = new JobsInstalledProduct())
             {
                 string first = Path.Combine(product.Root, "first.txt");
-                string second = Path.Combine(product.Root, "second.txt");
+                string second = Path.Combine(product.Root, "not-first.txt");
                 File.WriteAllText(first, "1");
                 File.WriteAllText(second, "22");
                 string workingFolder = Path.Combine(product.Root, "Noted");
@@ -75,13 +81,22 @@ namespace ConfigurationManager.Tests.Jobs
                 Assert.True(attachments.RemoveAttachment("first.txt", 1, Attachments(first)));
                 notes.UpdateNotes(Notes("changed note"));
 
-                Assert.True(ZipHelper.IsItemExists(archive, "Attachments/second.txt"));
+                Assert.True(ZipHelper.IsItemExists(archive, "Attachments/not-first.txt"));
                 Assert.False(ZipHelper.IsItemExists(archive, "Attachments/first.txt"));
-                Assert.Equal(new[] { "second.txt" }, ReadEntry<Component>(archive, "Attachments/Attachments.json").ComponentItems.Select(i => i.DisplayName));
+                Assert.Equal(new[] { "not-first.txt" }, ReadEntry<Component>(archive, "Attachments/Attachments.json").ComponentItems.Select(i => i.DisplayName));
                 Assert.Equal("changed note", ReadEntry<Component>(archive, "Notes/ArchiveNotes.json").ComponentItems.Single().DisplayName);
 
                 notes.RemoveNotesFile("ArchiveNotes.json", "Notes");
                 Assert.False(ZipHelper.IsItemExists(archive, "Notes/ArchiveNotes.json"));
+
+                // A second archive loaded in the same run keeps its own Archive Information.
+                string plain = Path.Combine(product.Root, "Plain");
+                Directory.CreateDirectory(plain);
+                new CM().SaveToArchive(plain, JobsInstalledProduct.Template(ConfigurationManagerOperation.SaveToArchive), new CancellationTokenSource());
+                new CM().LoadFromArchive(plain + ".zip", new ComponentCollection<Component>(), new CancellationTokenSource());
+                string saved = ArchiveInformation(plain + ".zip");
+                Assert.True(attachments.AddAttachments(Attachments(first)));
+                Assert.Equal(saved, ArchiveInformation(plain + ".zip"));
             }
         }
     }
