@@ -105,7 +105,7 @@ namespace ValreNex.Configuration
             catch (ArgumentOutOfRangeException)
             {
             }
-            catch (ArgumentNullException)
+            catch (ArgumentException)
             {
             }
 

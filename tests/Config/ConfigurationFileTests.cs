@@ -59,7 +59,8 @@ namespace ConfigurationManager.Tests.Config
         [Fact]
         public void ConfiguratorWithoutTimeoutSettingUsesDefault()
         {
-            string path = WriteFile("Configuration.dat", "[ConnectionProviders]", "ValreNex,Some.Provider");
+            // An empty trace setting keeps tracing at its default.
+            string path = WriteFile("Configuration.dat", "[Settings]", "Trace=", "[ConnectionProviders]", "ValreNex,Some.Provider");
 
             Assert.Equal(30, new Configurator(path).ConfigurationTimeout);
         }
