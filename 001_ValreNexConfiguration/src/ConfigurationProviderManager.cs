@@ -108,13 +108,13 @@ namespace ValreNex.Configuration
                                 }
                             }
 
-                            m_ConfigurationProviderSet = list;
-
                             // Thrown only when no provider loaded at all.
-                            if (m_ConfigurationProviderSet.Count == 0)
+                            if (list.Count == 0)
                             {
                                 throw new ConfigurationProviderException("Could not locate any configuration providers.");
                             }
+
+                            m_ConfigurationProviderSet = list;
                         }
                     }
                 }
