@@ -96,7 +96,7 @@ namespace ValreNex.Configuration
                 // the query throws. The first column of the first row is returned as text.
                 selectProcedure.Connection.Open();
                 object result = selectProcedure.ExecuteScalar();
-                return result.ToString();
+                return result == null ? null : result.ToString();
             }
             finally
             {
