@@ -42,8 +42,9 @@ namespace ValreNex.Configuration
         {
             bool result = false;
 
-            // Lookups never create sections; only reading setting lines does.
-            Dictionary<string, string> section = GetSection(sectionName, false);
+            // Lookups never create sections; only reading setting lines does. A null section
+            // name means the settings that stand before any section header.
+            Dictionary<string, string> section = GetSection(sectionName ?? NoSection, false);
             if (section != null)
             {
                 if (section.ContainsKey(key))
@@ -79,7 +80,6 @@ namespace ValreNex.Configuration
         private Dictionary<string, string> GetSection(string sectionName, bool createIfNotFound)
         {
             Dictionary<string, string> section = null;
-            // A null section name makes ContainsKey throw ArgumentNullException.
             if (m_SettingsStore.ContainsKey(sectionName))
             {
                 section = m_SettingsStore[sectionName];

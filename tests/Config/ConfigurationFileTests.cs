@@ -87,6 +87,7 @@ namespace ConfigurationManager.Tests.Config
         public void IniProviderReadsValuesPerSectionAndMissesUnknownKeys()
         {
             string path = WriteFile("Settings.ini",
+                "Global=1",
                 "[Database]",
                 "Server = db1",
                 "Query=a=b",
@@ -99,6 +100,7 @@ namespace ConfigurationManager.Tests.Config
             Assert.Equal("db1", provider.GetValue("Database", "Server"));
             Assert.Equal("db2", provider.GetValue("Other", "Server"));
             Assert.Equal("a=b", provider.GetValue("Database", "Query"));
+            Assert.Equal("1", provider.GetValue(null, "Global"));
             Assert.Null(provider.GetValue("Database", "Timeout"));
             string value = "default";
             Assert.False(provider.GetValue("Missing", "Server", ref value));
