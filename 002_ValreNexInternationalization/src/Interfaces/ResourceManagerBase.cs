@@ -66,7 +66,7 @@ namespace ValreNex.Internationalization.Interfaces
             Successful = false;
             try
             {
-                sResultString = base.GetString(StringKey);
+                sResultString = base.GetString(StringKey, (CultureInfo)null);
                 if (sResultString == null)
                 {
                     // Every miss writes an event log entry. Misses are not remembered, so a
