@@ -123,7 +123,10 @@ namespace ValreNex.Internationalization
 				// configured symbol replaces the culture's own symbol. For example, "en-US" with
 				// "€" formats 5 as "€5.00".
 				CultureInfo ci = (CultureInfo)Culture.Clone();
-				ci.NumberFormat.CurrencySymbol = currencySymbol;
+				if(currencySymbol != null)
+				{
+					ci.NumberFormat.CurrencySymbol = currencySymbol;
+				}
 				Culture = ci;
 
 				string pageSize = RegionalizationConfigurationInstance.Configuration.PrintPageSize;
