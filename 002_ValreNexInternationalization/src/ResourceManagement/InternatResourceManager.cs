@@ -36,11 +36,13 @@ namespace ValreNex.Internationalization.ResourceManagement
         protected override ResourceSet InternalGetResourceSet(
             CultureInfo cultureInfo, bool createIfNotExists, bool tryParents)
         {
-            // A set is always created on a miss, whatever createIfNotExists says, and no parent
+            // On a miss a set is created only when createIfNotExists is set, and no parent
             // culture is tried. The new set takes its culture from the thread, not from
             // cultureInfo.
             if (ResourceSets.Contains(cultureInfo.Name))
                 return (ResourceSets[cultureInfo.Name]) as ResourceSet;
+            else if (!createIfNotExists)
+                return null;
             else
             {
                 ResourceSet resourceSet = new InternatResourceSet(m_baseDir);
@@ -54,7 +56,7 @@ namespace ValreNex.Internationalization.ResourceManagement
         public override string GetResourceFileName()
         {
             InternatResourceSet ir = InternalGetResourceSet(
-                Thread.CurrentThread.CurrentUICulture, false, false) as InternatResourceSet;
+                Thread.CurrentThread.CurrentUICulture, true, false) as InternatResourceSet;
 
             // Uses the set for the current UI culture, creating it if absent.
             return ir.GetResourceFileName();
