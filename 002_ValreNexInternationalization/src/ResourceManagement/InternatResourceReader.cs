@@ -72,7 +72,7 @@ namespace ValreNex.Internationalization.ResourceManagement
 				StreamReader sr = new StreamReader(m_ResourceFile, asciiEncoding);
 				string s = sr.ReadLine();
 				
-					while ( s != c_EndMarker)
+					while ( s != null && s != c_EndMarker)
 					{
 						s = sr.ReadLine();
 					}
@@ -87,7 +87,7 @@ namespace ValreNex.Internationalization.ResourceManagement
 					// the translation branch without reading a line.
 					if (s == c_StartMarker)
 					{
-						while ( (s = sr.ReadLine()) != c_MiddleMarker)
+						while ( (s = sr.ReadLine()) != null && s != c_MiddleMarker)
 						{
 							if (s == string.Empty)
 							{
@@ -103,7 +103,7 @@ namespace ValreNex.Internationalization.ResourceManagement
 					}
 					else if (s == c_MiddleMarker)
 					{
-						while ( (s = sr.ReadLine()) != c_EndMarker)
+						while ( (s = sr.ReadLine()) != null && s != c_EndMarker)
 						{
 							if (s == string.Empty)
 							{
@@ -116,8 +116,8 @@ namespace ValreNex.Internationalization.ResourceManagement
 						}
 						// Drops the trailing newline. For example, the lines "Hello" and "World"
 						// give "Hello\r\nWorld" on Windows.
-						englishVal = englishVal.Substring(0, englishVal.Length - Environment.NewLine.Length);
-						translatedVal = translatedVal.Substring(0, translatedVal.Length - Environment.NewLine.Length);
+						englishVal = englishVal.EndsWith(Environment.NewLine) ? englishVal.Substring(0, englishVal.Length - Environment.NewLine.Length) : englishVal;
+						translatedVal = translatedVal.EndsWith(Environment.NewLine) ? translatedVal.Substring(0, translatedVal.Length - Environment.NewLine.Length) : translatedVal;
 
 
 						// The first block for a given English text wins, and later duplicates are
