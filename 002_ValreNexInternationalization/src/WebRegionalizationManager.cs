@@ -44,6 +44,7 @@ namespace ValreNex.Internationalization
                         }
                     }
                     catch (ApplicationException) {}
+                    catch (ArgumentException) {}
                 }
             }
         }
