@@ -77,21 +77,25 @@ namespace ConfigurationManager.Product.Business.Jobs.Attachments
 
                 switch (operation)
                 {
-                    // Items are appended without a duplicate check, so one DisplayName can end up
-                    // listed twice.
+                    // Items are appended unless an item with the same DisplayName is already
+                    // listed.
                     case ConfigurationManagerOperation.Import:
                         foreach (ComponentItem item in component.ComponentItems)
                         {
-                            SavedAttachmentComponent.ComponentItems.Add(item);
+                            if (!SavedAttachmentComponent.ComponentItems.Any(x => x.DisplayName == item.DisplayName))
+                            {
+                                SavedAttachmentComponent.ComponentItems.Add(item);
+                            }
                         }
                         break;
                     case ConfigurationManagerOperation.Delete:
                         foreach (ComponentItem item in component.ComponentItems)
                         {
-                            // SingleOrDefault throws when two saved items share a DisplayName. The
-                            // catch then ends the call with nothing saved.
-                            ComponentItem keyItem = SavedAttachmentComponent.ComponentItems.SingleOrDefault(x => x.DisplayName == item.DisplayName);
-                            SavedAttachmentComponent.ComponentItems.Remove(keyItem);
+                            // Every saved item sharing the DisplayName is removed.
+                            foreach (ComponentItem keyItem in SavedAttachmentComponent.ComponentItems.Where(x => x.DisplayName == item.DisplayName).ToList())
+                            {
+                                SavedAttachmentComponent.ComponentItems.Remove(keyItem);
+                            }
                         }
                         break;
                 }
