@@ -84,7 +84,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Helpers
         public static ComponentCollection<Component> GetComponentCollectionFromArchive(string zipFilePath)
         {
             if (ArchiveComponentCollection != null) { return ArchiveComponentCollection; }
-            ArchiveComponentCollection = new ComponentCollection<Component>();
+            var loadedCollection = new ComponentCollection<Component>();
 
             // Only the JSON file is extracted, and its temporary folder is removed after reading.
             var extractedFolderPath = ZipHelper.Instance.ExtractFromArchive(zipFilePath, ComponentCollectionJsonFileName);
@@ -92,8 +92,9 @@ namespace ConfigurationManager.Product.Business.Jobs.Helpers
             {
                 // The items are read as UIComponent so that OperationType survives, then they are
                 // held as Component.
-                ArchiveComponentCollection.Components = new ObservableCollection<Component>(JsonConvert.DeserializeObject<ObservableCollection<UIComponent>>(reader.ReadToEnd()));
+                loadedCollection.Components = new ObservableCollection<Component>(JsonConvert.DeserializeObject<ObservableCollection<UIComponent>>(reader.ReadToEnd()));
             }
+            ArchiveComponentCollection = loadedCollection;
             if (STIOHelper.DirectoryExists(extractedFolderPath))
                 STIOHelper.DeleteDirectory(extractedFolderPath, true);
             return ArchiveComponentCollection;
@@ -102,12 +103,13 @@ namespace ConfigurationManager.Product.Business.Jobs.Helpers
         public static ComponentCollection<Component> GetComponentCollectionFromFile(string extractedFolderPath, string fileName)
         {
             if (ArchiveComponentCollection != null) { return ArchiveComponentCollection; }
-            ArchiveComponentCollection = new ComponentCollection<Component>();
+            var loadedCollection = new ComponentCollection<Component>();
 
             using (var reader = STIOHelper.GetStreamReader(Path.Combine(extractedFolderPath, fileName)))
             {
-                ArchiveComponentCollection.Components = JsonConvert.DeserializeObject<ObservableCollection<Component>>(reader.ReadToEnd());
+                loadedCollection.Components = new ObservableCollection<Component>(JsonConvert.DeserializeObject<ObservableCollection<UIComponent>>(reader.ReadToEnd()));
             }
+            ArchiveComponentCollection = loadedCollection;
 
             return ArchiveComponentCollection;
         }
