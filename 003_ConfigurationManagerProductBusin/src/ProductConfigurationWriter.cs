@@ -102,7 +102,10 @@ namespace ConfigurationManager.Product.Business.Jobs
 				{					
 
 					if (IsJobSkipped(job.Name, componentCollection))
+					{
+						hasError = false;
 						continue;
+					}
 
 					NotificationHelper.NotifyStatus(job.Name, JobState.JobInProgress);
 

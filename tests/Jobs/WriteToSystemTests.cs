@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using ConfigurationManager.Business.Core;
+using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Enums;
+using ConfigurationManager.Framework.SharedTypes.Messages;
 using Microsoft.Win32;
 using Xunit;
 using CM = ConfigurationManager.Business.Core.ConfigurationManager;
@@ -46,8 +49,25 @@ namespace ConfigurationManager.Tests.Jobs
                 ProductVersionInfo versions = manager.GetProduct<IProduct>(JobFileType.ConfigurationManager, "Configuration").GetVersionInfo();
                 Assert.Equal("8.2", versions.SourceVersion);
                 var collection = JobsInstalledProduct.Template(ConfigurationManagerOperation.WriteToSystem);
-                ((IProductWriter)manager.GetProduct("Migration", JobFileType.ArchiveToSystem, versions.SourceVersion, versions.TargetVersion))
-                    .Commit(archive, collection, false, new CancellationTokenSource(), ConfigurationManagerUseCases.WriteToSystem);
+                // The user leaves Reports out: that job is skipped, not reported as failed.
+                ((UIComponent)collection.Components.First(c => c.Type == "Reports")).OperationType = OperationType.None;
+                var failedJobs = new List<string>();
+                Messenger.Default.Register<StatusCallbackMessageBase>(m =>
+                {
+                    StatusCallbackMessageBase.StatusMessage status = ((StatusCallbackMessageBase)m).StatusMessageObj;
+                    if (status != null && status.JobState == JobState.JobFailed) failedJobs.Add(status.ComponentType);
+                    return null;
+                });
+                try
+                {
+                    ((IProductWriter)manager.GetProduct("Migration", JobFileType.ArchiveToSystem, versions.SourceVersion, versions.TargetVersion))
+                        .Commit(archive, collection, false, new CancellationTokenSource(), ConfigurationManagerUseCases.WriteToSystem);
+                }
+                finally
+                {
+                    Messenger.Default.UnRegister<StatusCallbackMessageBase>();
+                }
+                Assert.DoesNotContain("Reports", failedJobs);
                 ((IProductWriter)manager.GetProduct("Finalize", JobFileType.ArchiveToSystem, versions.SourceVersion, versions.TargetVersion))
                     .Commit(archive, collection, false, new CancellationTokenSource(), ConfigurationManagerUseCases.Cleanup);
 
