@@ -148,6 +148,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Readers
 
             try
             {
+                this._backupCompleteEvent.Reset();
                 SqlManager sqlManager = new SqlManager(connectionStringBuilder.ToString());
                 sqlManager.BackupDatabase(Path.Combine(archivePath, ArchiveOutputFolder), dbName, new PercentCompleteEventHandler(this.ProgressEventHandler), 
                     new ServerMessageEventHandler(this.CompleteEventHandler));
