@@ -64,7 +64,9 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
             StringBuilder sb = new StringBuilder();
 
             PerformanceCounter cpuCounter = new PerformanceCounter("Memory", "Available MBytes");
-            memoryUsage = $"Used : {cpuCounter.NextValue()} MB";
+            ManagementBaseObject[] systemData = WindowsBase.ExecuteWMIQuery("SELECT TotalPhysicalMemory FROM Win32_ComputerSystem");
+            double totalMBytes = Convert.ToDouble(systemData[0]["TotalPhysicalMemory"]) / (1024 * 1024);
+            memoryUsage = $"Used : {Math.Round(totalMBytes - cpuCounter.NextValue())} MB";
             sb.Append(memoryUsage);
             var itemAttribute = new ItemAttribute() { Name = ResXLocalization.GetString("DataValue"), Value = $"{sb.ToString()}" };
 
