@@ -189,12 +189,11 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
                 if (isOSFound)
                 {
                     // A target entry is found only when its service pack equals the installed one,
-                    // so this is true exactly when a match exists and the installed OS has a
-                    // service pack. An installed OS with no service pack therefore always lands in
-                    // one of the failing groups below. Each service pack string needs a digit, or
-                    // Convert.ToInt32 throws FormatException.
+                    // so this is true whenever a match exists. An installed OS with no service
+                    // pack passes when the matched target asks for none. Each service pack string
+                    // needs a digit, or Convert.ToInt32 throws FormatException.
                     isSupportedSPVersion = !string.IsNullOrEmpty(itemOs.CSDVersion) ?
-                        Convert.ToInt32(new string(findOS.CSDVersion.Where(c => char.IsDigit(c)).ToArray())) <= Convert.ToInt32(new string(itemOs.CSDVersion.Where(c => char.IsDigit(c)).ToArray())) : false; //source
+                        Convert.ToInt32(new string(findOS.CSDVersion.Where(c => char.IsDigit(c)).ToArray())) <= Convert.ToInt32(new string(itemOs.CSDVersion.Where(c => char.IsDigit(c)).ToArray())) : string.IsNullOrEmpty(findOS.CSDVersion.Trim()); //source
                     isSupportedArchitecture = findOS.OSArchitecture.Equals(itemOs.OSArchitecture, StringComparison.OrdinalIgnoreCase);
                 }
 
@@ -224,7 +223,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
 
 
             // Any installed OS placed in any of the four groups gives "Failed". "Passed" needs
-            // every installed OS to match a target and to have a service pack.
+            // every installed OS to match a target.
             string osStatus = !string.IsNullOrEmpty(explanationNotSupported.ToString()) ? string.Format("{0}", "Failed") :
                               !string.IsNullOrEmpty(explanationCSDNotSupported.ToString()) ? string.Format("{0}", "Failed") :
                               !string.IsNullOrEmpty(explanationOSArchNotSupported.ToString()) ? string.Format("{0}", "Failed") :
@@ -266,7 +265,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
             // the DataValue attributes.
             foreach (ManagementBaseObject baseObject in baseObjects)
             {
-                sourceOSInfo.Add(new OperatingSystem { Caption = baseObject["Caption"].ToString().Replace("®", string.Empty), CSDVersion = baseObject["CSDVersion"].ToString(), OSArchitecture = baseObject["OSArchitecture"].ToString() });
+                sourceOSInfo.Add(new OperatingSystem { Caption = baseObject["Caption"].ToString().Replace("®", string.Empty), CSDVersion = Convert.ToString(baseObject["CSDVersion"]), OSArchitecture = baseObject["OSArchitecture"].ToString() });
             }
         }
 
@@ -923,7 +922,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
                 // example, the target name "Internet Explorer " contains "Internet Explorer". Two
                 // such targets make SingleOrDefault throw InvalidOperationException.
                 Browser browser = targetBrowsers.Where(brow => brow.Name.Contains(itemBrowser.Name)).SingleOrDefault();
-                bool isBrowserTrue = !string.IsNullOrEmpty(browser.Name) ? true : false;
+                bool isBrowserTrue = browser != null && !string.IsNullOrEmpty(browser.Name) ? true : false;
                 bool isVesionTrue = false;
 
                 if (isBrowserTrue)
@@ -980,7 +979,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
                 // Substring match of the installed name within target names, case-sensitive. Two
                 // matches make SingleOrDefault throw InvalidOperationException.
                 Browser tempBrowser = targetBrowsers.Where(brow => brow.Name.Contains(itemBrowser.Name)).SingleOrDefault();
-                bool isBrowserTrue = !string.IsNullOrEmpty(tempBrowser.Name) ? true : false;
+                bool isBrowserTrue = tempBrowser != null && !string.IsNullOrEmpty(tempBrowser.Name) ? true : false;
                 bool isVesionTrue = false;
 
                 if (isBrowserTrue)
