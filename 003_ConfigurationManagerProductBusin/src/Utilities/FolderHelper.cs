@@ -166,8 +166,11 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
             {
                 // This has to run first, because the parallel change check below reads this
                 // manifest from MasterFileLists by ManifestFile.
-                LoadMasterFile(filters.FileChangedFilter.ProductName, filters.FileChangedFilter.ProductVersion,
-                    filters.FileChangedFilter.ProductLanguage, filters.FileChangedFilter.ManifestFile);
+                if (!LoadMasterFile(filters.FileChangedFilter.ProductName, filters.FileChangedFilter.ProductVersion,
+                    filters.FileChangedFilter.ProductLanguage, filters.FileChangedFilter.ManifestFile))
+                {
+                    throw new InvalidOperationException($"Could not load manifest file: {filters.FileChangedFilter.ManifestFile}");
+                }
             }
 
             List<STFileInfo> files = new List<STFileInfo>();
