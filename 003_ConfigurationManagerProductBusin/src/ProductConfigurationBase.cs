@@ -208,8 +208,11 @@ namespace ConfigurationManager.Product.Business.Jobs
 
             Logger.Instance.Write(log);
 
+            ErrorResponse answer;
             // The shared status object must be filled in before the notification, because the
             // receiver reads it from there.
+            lock (NotificationHelper.status_lock)
+            {
             StatusCallbackMessage.Instance.CallbackStutus = CallbackStatus.Error;
             StatusCallbackMessage.Instance.SetErrorMessage(log);
             StatusCallbackMessage.Instance.ErrorStatusMessageObj.CanUserContinue = canUserContinue;
@@ -220,15 +223,17 @@ namespace ConfigurationManager.Product.Business.Jobs
             // The receiver's reply ends up in NotificationHelper._errorResponse, which the next
             // lines read.
             NotificationHelper.CheckReceiveUserResoponse(Messenger.Default.Notify<StatusCallbackMessageBase>(StatusCallbackMessage.Instance));
+            answer = NotificationHelper._errorResponse;
+            }
 
             // The cancel status is set before Cancel so token observers can tell a user cancel
             // apart. cts must not be null on this path.
-            if (NotificationHelper._errorResponse == ErrorResponse.Cancel)
+            if (answer == ErrorResponse.Cancel)
             {
                 CancellationTokenExt.SetCancelStatus(cts.Token, CancellationStatus.CancelByUser);
                 cts.Cancel();
             }
-            return NotificationHelper._errorResponse;
+            return answer;
         }
 
         /// <summary>

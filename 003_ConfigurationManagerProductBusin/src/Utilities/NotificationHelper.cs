@@ -17,7 +17,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
     /// </summary>
     public class NotificationHelper
     {
-        private static object status_lock = new object();
+        internal static object status_lock = new object();
         /// <summary>
         /// Holds the last answer from the user and is shared by all callers. It keeps its previous
         /// value whenever a notify returns something other than a UserResponseMessage.
@@ -45,8 +45,11 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
             };
             Logger.Instance.Write(log);
 
+            ErrorResponse answer;
             // These fields must be set before Notify, because the receiver reads them from the
             // shared instance.
+            lock (status_lock)
+            {
             StatusCallbackMessage.Instance.CallbackStutus = CallbackStatus.Error;
             StatusCallbackMessage.Instance.SetErrorMessage(log);
             StatusCallbackMessage.Instance.ErrorStatusMessageObj.CanUserContinue = true;
@@ -59,12 +62,14 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
             Object response = Messenger.Default.Notify<StatusCallbackMessageBase>(StatusCallbackMessage.Instance);
          
             CheckReceiveUserResoponse(response);
-            if(_errorResponse == ErrorResponse.Cancel)
+            answer = _errorResponse;
+            }
+            if(answer == ErrorResponse.Cancel)
                 throw new JobCancelledOnError();
-            if(_errorResponse == ErrorResponse.Skip)
+            if(answer == ErrorResponse.Skip)
                 throw new JobSkippedOnError();
            
-            return _errorResponse;
+            return answer;
         }
 
 
@@ -88,6 +93,9 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
             };
             Logger.Instance.Write(log);
 
+            ErrorResponse answer;
+            lock (status_lock)
+            {
             StatusCallbackMessage.Instance.CallbackStutus = CallbackStatus.Error;
             StatusCallbackMessage.Instance.SetErrorMessage(log);
             StatusCallbackMessage.Instance.ErrorStatusMessageObj.CanUserContinue = true;
@@ -97,12 +105,14 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
             Object response = Messenger.Default.Notify<StatusCallbackMessageBase>(StatusCallbackMessage.Instance);
 
             CheckReceiveUserResoponse(response);
-            if (_errorResponse == ErrorResponse.Cancel)
+            answer = _errorResponse;
+            }
+            if (answer == ErrorResponse.Cancel)
                 throw new JobCancelledOnError();
-            if (_errorResponse == ErrorResponse.Skip)
+            if (answer == ErrorResponse.Skip)
                 throw new JobSkippedOnError();
 
-            return _errorResponse;
+            return answer;
         }
 
 
@@ -126,14 +136,19 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
             };
             Logger.Instance.Write(log);
 
+            ErrorResponse answer;
+            lock (status_lock)
+            {
             StatusCallbackMessage.Instance.CallbackStutus = CallbackStatus.Warning;
             StatusCallbackMessage.Instance.SetErrorMessage(log);
             Object response = Messenger.Default.Notify<StatusCallbackMessageBase>(StatusCallbackMessage.Instance);
             CheckReceiveUserResoponse(response);
-            if(_errorResponse == ErrorResponse.Cancel)
+            answer = _errorResponse;
+            }
+            if(answer == ErrorResponse.Cancel)
                 cts.Cancel(true);          
 
-            return _errorResponse;
+            return answer;
         }
 
         /// <summary>
@@ -153,16 +168,21 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
             };
             Logger.Instance.Write(log);
 
+            ErrorResponse answer;
+            lock (status_lock)
+            {
             StatusCallbackMessage.Instance.CallbackStutus = CallbackStatus.Warning;
             StatusCallbackMessage.Instance.SetErrorMessage(log);
             StatusCallbackMessage.Instance.ErrorStatusMessageObj.MsgToUser = warningMessage;
            
             Object response = Messenger.Default.Notify<StatusCallbackMessageBase>(StatusCallbackMessage.Instance);
             CheckReceiveUserResoponse(response);
-            if (_errorResponse == ErrorResponse.Cancel)
+            answer = _errorResponse;
+            }
+            if (answer == ErrorResponse.Cancel)
                 cts.Cancel(true);
 
-            return _errorResponse;
+            return answer;
         }
 
         /// <summary>
@@ -186,17 +206,23 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
         /// </summary>
         public static void NotifyStatus(string componentType, string action, string itemName, int totalItems, CancellationToken token)
         {
+            lock (status_lock)
+            {
             StatusCallbackMessage.Instance.CallbackStutus = CallbackStatus.StatusInfo;
             StatusCallbackMessage.Instance.SetStatusMessage(componentType, action, itemName, totalItems);
             Messenger.Default.Notify<StatusCallbackMessageBase>(StatusCallbackMessage.Instance);
+            }
             token.ThrowIfCancellationRequested();
         }
 
         public static void NotifyStatus(string componentType, JobState state)
         {
+            lock (status_lock)
+            {
             StatusCallbackMessage.Instance.CallbackStutus = CallbackStatus.StatusInfo;
             StatusCallbackMessage.Instance.SetStatusMessage(componentType, state);
             Messenger.Default.Notify<StatusCallbackMessageBase>(StatusCallbackMessage.Instance);
+            }
         } 
 
         public static void NotifyStatus(string componentType, string action, string itemName, int currentCount, int totalItems, CancellationTokenSource cts)
@@ -210,17 +236,20 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
         /// </summary>
         public static void NotifyStatus(string componentType, string action, string itemName, int currentCount, int totalItems, CancellationToken token)
         {
+            lock (status_lock)
+            {
             StatusCallbackMessage.Instance.CallbackStutus = CallbackStatus.StatusInfo;
             StatusCallbackMessage.Instance.SetStatusMessage(componentType, action, itemName, totalItems);
             StatusCallbackMessage.Instance.StatusMessageObj.CurrentItemCount = currentCount;
             Messenger.Default.Notify<StatusCallbackMessageBase>(StatusCallbackMessage.Instance);
+            }
             token.ThrowIfCancellationRequested();
         } 
       
         public static void NotifyStatus(string componentType, string action, string itemName, int totalItems, CancellationTokenSource cts)
         {
             // The lock keeps the status update and its log entry together among callers of the two
-            // locking overloads. The other overloads do not take it.
+            // locking overloads. The other overloads take it only around the shared message.
             lock (status_lock)
             {
                 NotifyStatus(componentType, action, itemName, totalItems, cts.Token);
