@@ -171,6 +171,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
                     var subKeyPath = Path.GetDirectoryName(normalizedPath);
                     currentKey = currentKey.OpenSubKey(subKeyPath);
                 }
+                if (currentKey == null) return null;
                 var regValue = currentKey.GetValue(Path.GetFileName(normalizedPath));
                 if (regValue != null)
                 {
