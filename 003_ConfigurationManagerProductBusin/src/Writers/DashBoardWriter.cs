@@ -67,6 +67,10 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
 				// The old signature is the text before the first colon. With no colon, it is the
 				// whole value.
 				string oldsignature = creatorData.Split(':')[0];
+				if (string.IsNullOrEmpty(oldsignature))
+				{
+					continue;
+				}
 				// Example: CreatorId "old:42" with signature "new" becomes "new:42". Replace
 				// changes every occurrence of the old text in the value, not only the leading one.
 				creatorData = creatorData.Replace(oldsignature, signature);
