@@ -53,12 +53,21 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
             {
                 string encryptionKeyPath;
                 ExportTargetSystemEncryptionKey(MigrationFilesHelper.MigrationFolderPath, cts, out encryptionKeyPath);
-                EncryptDatabasesWithSourceKey(componentCollection, cts);
-                EncryptDatabasesWithTempTargetKey(componentCollection, encryptionKeyPath, cts);
-                UpdateRegistryWithTargetKey(encryptionKeyPath, componentCollection, cts);
-                // The file is removed only when all steps finish without throwing. An exception in
-                // any earlier step leaves the exported key file in the migration folder.
-                DeleteTempKeyFile(encryptionKeyPath);
+                try
+                {
+                    cts.Token.ThrowIfCancellationRequested();
+                    EncryptDatabasesWithSourceKey(componentCollection, cts);
+                    cts.Token.ThrowIfCancellationRequested();
+                    EncryptDatabasesWithTempTargetKey(componentCollection, encryptionKeyPath, cts);
+                    cts.Token.ThrowIfCancellationRequested();
+                    UpdateRegistryWithTargetKey(encryptionKeyPath, componentCollection, cts);
+                    cts.Token.ThrowIfCancellationRequested();
+                }
+                finally
+                {
+                    // The file is removed whether the steps finish or one of them throws.
+                    DeleteTempKeyFile(encryptionKeyPath);
+                }
             }
             catch (Exception ex)
             {
@@ -101,8 +110,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
                 NotificationHelper.NotifyError("Unable to encrypt databases with original target key. Aborting Write To System operation.",
                                                Name, String.Empty, Constants.UNHANDLED_EXCEPTION, GetType().ToString());
                 cts.Cancel();
-                // Rethrown so that Commit's catch skips the remaining steps, including the temp
-                // file deletion.
+                // Rethrown so that Commit's catch skips the remaining steps.
                 throw;
             }
         }
