@@ -37,7 +37,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
             if (Arguments != null)
             {
                 var stopServices = System.Convert.ToBoolean(Arguments.Single(p => p.Name.Equals("Stop", StringComparison.OrdinalIgnoreCase)).Value);
-                var services = Arguments.Single(svc => svc.Name.Equals("Services", StringComparison.OrdinalIgnoreCase)).Value.Split(';');
+                var services = Arguments.Single(svc => svc.Name.Equals("Services", StringComparison.OrdinalIgnoreCase)).Value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
                if (stopServices)
                {
