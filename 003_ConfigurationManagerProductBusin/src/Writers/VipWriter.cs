@@ -28,7 +28,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
         {
             var vips = ComponentCollectionHelper.GetComponentCollectionFromFile(archiveFilePath, "ComponentCollection.json");
             var vipsArchived = GetComponent(vips, "VIPs");
-            var serverArchived = GetComponent(vips, Constants.OsJobName).ComponentItems.FirstOrDefault();
+            var serverArchived = GetComponent(vips, Constants.OsJobName)?.ComponentItems.FirstOrDefault();
             var serverFqdn = string.Empty;
             if (serverArchived != null)
             {
