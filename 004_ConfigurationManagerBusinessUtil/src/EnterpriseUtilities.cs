@@ -185,7 +185,7 @@ namespace ConfigurationManager.Business.Utilities
 
                     // update the member variables if everything was ok
                     _userName = username;
-                    _userId = userAccess.FindUserId(sdau);
+                    _userId = userAccess.FindUserId(string.IsNullOrEmpty(sdau) ? username : sdau);
                     _password = password;
                     _loggedIn = true;
                 }
