@@ -83,6 +83,10 @@ namespace ConfigurationManager.Business.Utilities
 
                     p.OutputDataReceived += (sender, dataReceivedArgs) =>
                     {
+                        if (dataReceivedArgs.Data != null)
+                        {
+                            sb.AppendLine(dataReceivedArgs.Data);
+                        }
                         if (writeOutputToSetupLog)
                         {
                             WriteToLog(dataReceivedArgs.Data);
