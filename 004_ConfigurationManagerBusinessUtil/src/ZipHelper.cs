@@ -322,15 +322,15 @@ namespace ConfigurationManager.Business.Utilities
 
         public string ExtractArchive(string archivePath, CancellationToken cts)
         {
-            if (File.Exists(ArchiveFilePath) && ArchiveFilePath.EndsWith(".zip"))
+            if (File.Exists(archivePath) && archivePath.EndsWith(".zip"))
             {
 
-                using (var archive = CreateZip(ArchiveFilePath))
+                using (var archive = CreateZip(archivePath))
                 {
                     var password = string.Empty;
-                    if (IsPasswordProtectedArchive(ArchiveFilePath))
+                    if (IsPasswordProtectedArchive(archivePath))
                     {
-                        PromptForPassword(ArchiveFilePath);
+                        PromptForPassword(archivePath);
                         archive.Password = _lastPassword;
                     }
                     _totalEntryCount = archive.Count;
@@ -342,7 +342,7 @@ namespace ConfigurationManager.Business.Utilities
                     var firstString = guid.First();
 
 
-                    var zipFileInfo = new FileInfo(ArchiveFilePath);
+                    var zipFileInfo = new FileInfo(archivePath);
                     ExtractedArchivePath = Path.Combine(zipFileInfo.DirectoryName, firstString);
                     EnsureEntriesInsideFolder(archive.Entries, ExtractedArchivePath);
                     cts.SetArchiveTemp(ExtractedArchivePath);
@@ -360,15 +360,15 @@ namespace ConfigurationManager.Business.Utilities
 
         public string ExtractArchive(string archivePath, string extractToPath, CancellationToken cts)
         {
-            if (File.Exists(ArchiveFilePath) && ArchiveFilePath.EndsWith(".zip"))
+            if (File.Exists(archivePath) && archivePath.EndsWith(".zip"))
             {
 
-                using (var archive = CreateZip(ArchiveFilePath))
+                using (var archive = CreateZip(archivePath))
                 {
                     var password = string.Empty;
-                    if (IsPasswordProtectedArchive(ArchiveFilePath))
+                    if (IsPasswordProtectedArchive(archivePath))
                     {
-                        PromptForPassword(ArchiveFilePath);
+                        PromptForPassword(archivePath);
                         archive.Password = _lastPassword;
                     }
                     _totalEntryCount = archive.Count;
@@ -380,7 +380,7 @@ namespace ConfigurationManager.Business.Utilities
                     var firstString = guid.First();
 
 
-                    var zipFileInfo = new FileInfo(ArchiveFilePath);
+                    var zipFileInfo = new FileInfo(archivePath);
                     // Unlike the overload above, the new folder is created under extractToPath
                     // rather than next to the archive.
                     ExtractedArchivePath = Path.Combine(extractToPath, firstString);
@@ -412,7 +412,7 @@ namespace ConfigurationManager.Business.Utilities
                         archive.Password = _lastPassword;
 
                     }
-                    archive.AddFiles(filepaths, archivePath);
+                    archive.AddFiles(filepaths, null);
                     archive.Save();
                 }
             }

@@ -14,8 +14,8 @@ using System.Threading;
 namespace ConfigurationManager.Product.Business.Jobs.Generic
 {
     /// <summary>
-    /// FreezeConfiguration archives the working folder, and Migrate extracts the working-path
-    /// archive into the migration folder. Other operations do nothing.
+    /// FreezeConfiguration archives the working folder, and Migrate extracts the loaded archive
+    /// (ZipHelper's ArchiveFilePath) into the migration folder. Other operations do nothing.
     /// </summary>
     class ZipManager : GenericJobbase
     {
@@ -41,7 +41,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Generic
             }
             else if (operationType == ConfigurationManagerOperation.Migrate)
             {
-                ExtractFromZip(currentWorkingPath, cts);
+                ExtractFromZip(ZipHelper.Instance.ArchiveFilePath, cts);
             }
         }
 
