@@ -87,6 +87,9 @@ namespace ValreNex.Scheduling
             m_ConnectionString = connectionString;
             // attempt to establish the initial connection
             Connect(true);
+
+            // perform post-connection actions after the initial connection attempt
+            PostStepAfterConnectionAttempt(true);
         }
 
         /// <summary>
@@ -130,7 +133,13 @@ namespace ValreNex.Scheduling
                         m_StopSignal.Close();
                         // Dispose creates this event before it sets the stop signal, so it exists
                         // by the time the thread gets here.
-                        if(!m_StopWorkerDoneSignal.Set())
+                        try
+                        {
+                            if(!m_StopWorkerDoneSignal.Set())
+                            {
+                            }
+                        }
+                        catch (ObjectDisposedException)
                         {
                         }
                         // This is the only exit from the loop, and it ends the worker thread.
@@ -229,7 +238,7 @@ namespace ValreNex.Scheduling
             {
                 // In DebugMode there is no stop handshake with the worker thread; only the
                 // connection below is released.
-                if (!DebugMode)
+                if (!DebugMode && m_StopSignal != null && m_StopWorkerDoneSignal == null)
                 {
                     // create the signal used by the worker thread to tell us that it is done polling
                     m_StopWorkerDoneSignal = new ManualResetEvent(false);
