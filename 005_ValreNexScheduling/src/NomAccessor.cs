@@ -697,13 +697,13 @@ namespace ValreNex.Scheduling
                     transaction.Commit();
                     // Cleared after a successful commit so the catch block does not roll back a
                     // committed transaction. If Commit itself throws, the reference is still set
-                    // and the catch rolls back.
+                    // and the catch rolls back if the transaction is still usable.
                     transaction = null;
                 }
             }
             catch (Exception e)
             {
-                if (transaction != null)
+                if (transaction != null && transaction.Connection != null)
                 {
                     transaction.Rollback();
                 }
@@ -938,7 +938,7 @@ namespace ValreNex.Scheduling
             }
             catch (Exception e)
             {
-                if (transaction != null)
+                if (transaction != null && transaction.Connection != null)
                 {
                     transaction.Rollback();
                 }
