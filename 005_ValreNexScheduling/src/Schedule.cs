@@ -1157,12 +1157,25 @@ namespace ValreNex.Scheduling
 			temp = temp.AddDays(theWeekDay - 1);
 
 			Int64 extraDay = (Int64)relativeStartDate.DayOfWeek;
-			if (theWeekDay < extraDay)
+			if (theWeekDay - 1 < extraDay)
 			{
 				extraDay -= DaysInWeek;
 			}
 			temp = temp.AddDays(-1 * extraDay);
-			temp = temp.AddDays((weekNumber - 1 ) * DaysInWeek);
+			if (weekNumber > 0)
+			{
+				temp = temp.AddDays((weekNumber - 1 ) * DaysInWeek);
+			}
+			else
+			{
+				int startMonth = temp.Month;
+				temp = temp.AddDays(DaysInWeek * 4);
+				// past the end of the month, go back a week
+				if (temp.Month != startMonth)
+				{
+					temp = temp.AddDays(-DaysInWeek);
+				}
+			}
 			return temp;
 		}
 		#endregion
