@@ -224,6 +224,7 @@ namespace ValreNex.Security.UserManager.Data
                                 Logger.Write(LogPriority.MajorInformational, null, exception.Message + "\n" + exception.StackTrace, exception);
                                 throw new DuplicateUserDataException(c_DuplicateUserExceptionMsg, user["UserName"].ToString());
                             }
+                            throw;
                         }
                     }
                 }
@@ -277,6 +278,7 @@ namespace ValreNex.Security.UserManager.Data
                                 Logger.Write(LogPriority.MajorInformational, null, exception.Message + "\n" + exception.StackTrace, exception);
                                 throw new DuplicateUserDataException(c_DuplicateGroupExceptionMsg, usersGroup["UserGroupName"].ToString());
                             }
+                            throw;
                         }
                     }
                 }
