@@ -74,7 +74,7 @@ namespace ValreNex.Utilities
         {
             get
             {
-                return (Present && !m_ArgumentType.IsRequired);
+                return (m_State == CommandLineArgumentState.Valid || (m_State == CommandLineArgumentState.NotPresent && !m_ArgumentType.IsRequired));
             }
         }
 
