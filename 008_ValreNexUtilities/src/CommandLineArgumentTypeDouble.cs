@@ -18,7 +18,7 @@ namespace ValreNex.Utilities
 		/// Initializes a new instance of the <see cref="CommandLineArgumentTypeDouble"/> class.
 		/// </summary>
 		/// <param name="defaultValue">The default value.</param>
-		public CommandLineArgumentTypeDouble(double defaultValue) : base(defaultValue.ToString())
+		public CommandLineArgumentTypeDouble(double defaultValue) : base(defaultValue.ToString("0." + new string('#', 340)))
 		{
 		}
 
