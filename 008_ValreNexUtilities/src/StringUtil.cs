@@ -530,18 +530,20 @@ namespace ValreNex.Utilities
 			int					columnIndex = table.Columns.IndexOf(columnName);
 
 			StringBuilder		result = new StringBuilder(string.Empty, DEFAULT_STRING_BUILDER_SIZE);
+			bool				isFirstEntry = true;
 			foreach ( DataRow row in table.Rows )
 			{
 				// Filter nulls accoring to arguments
 				if ( ( ! row.IsNull(columnIndex) ) || ( treatNullsAsEmptyString ) )
 				{
 					// Add comma BEFORE each data item except the first
-					if ( result.Length > 0 )
+					if ( ! isFirstEntry )
 					{
-						// The comma is decided by whether anything has been written so far, not by
+						// The comma is decided by whether an entry has been written so far, not by
 						// row position.
 						result.Append(",");
 					} // if ( result.Length > 0 )
+					isFirstEntry = false;
 					result.Append(row[columnIndex].ToString());
 				} // end if ( ( ! row[columnIndex].IsNull() ) || ( treatNullsAsEmptyString ) )
 			} // end foreach ( DataRow row in table.Rows )
