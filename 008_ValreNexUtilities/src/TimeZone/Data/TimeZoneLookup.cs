@@ -183,7 +183,7 @@ namespace ValreNex.Utilities.TimeZone.Data
 		public static TimeZoneInfo[] GetAllTimeZones(string connStr)
 		{
 			var tzinfos = GetTimeZoneList(connStr);
-			var retval = new TimeZoneInfo[tzinfos.Count];
+			var retval = new TimeZoneInfo[tzinfos.Table.Rows.Count];
 			for (int i = 0; i < tzinfos.Table.Rows.Count; i++)
 			{
 				retval[i] = new TimeZoneInfo(
