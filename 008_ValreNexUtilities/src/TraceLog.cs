@@ -144,11 +144,14 @@ namespace ValreNex.Utilities
 			string finalOutput = string.Format( CultureInfo.CurrentCulture, format, args );
 			
 			// Write the string using the thread-safe writer
-			if(s_Writer != null)
+			lock(s_Lock)
 			{
-				// Each line is the timestamp followed by the values. When the log is closed, the
-				// line is dropped.
-				s_Writer.WriteLine("{0},{1}", timestring, finalOutput);
+				if(s_Writer != null)
+				{
+					// Each line is the timestamp followed by the values. When the log is closed, the
+					// line is dropped.
+					s_Writer.WriteLine("{0},{1}", timestring, finalOutput);
+				}
 			}
 		}
 
