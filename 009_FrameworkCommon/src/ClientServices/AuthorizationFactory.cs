@@ -41,7 +41,7 @@ namespace Framework.Common.ClientServices
         {
             var authorization = GetAuthorization(userName);
 
-            return authorization.IsAdministrator();
+            return authorization != null && authorization.IsAdministrator();
         }
 
         public static UserAuthorization GetAuthorization(string canonicalUserName)
