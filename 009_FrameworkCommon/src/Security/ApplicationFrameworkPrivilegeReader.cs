@@ -24,12 +24,15 @@ namespace Framework.Common.Security
         /// <returns>A collection of privileges associated with the set of user roles.</returns>
         public ICollection<string> GetPrivileges(ICollection<string> userRoles)
         {
-            LoadPrivileges();
+            lock (_syncRoot)
+            {
+                LoadPrivileges();
 
-            IEnumerable<string> privileges = GetAllPrivileges(userRoles, _rolePrivilege);
-            IEnumerable<string> privilegesToExclude = GetAllPrivileges(userRoles, _rolePrivilegeExclusion);
+                IEnumerable<string> privileges = GetAllPrivileges(userRoles, _rolePrivilege);
+                IEnumerable<string> privilegesToExclude = GetAllPrivileges(userRoles, _rolePrivilegeExclusion);
 
-            return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Except(privileges, privilegesToExclude));
+                return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Except(privileges, privilegesToExclude));
+            }
         }
 
         #endregion
@@ -82,6 +85,8 @@ namespace Framework.Common.Security
             }
             catch (Exception ex)
             {
+                _rolePrivilege.Clear();
+                _rolePrivilegeExclusion.Clear();
                 using (var loggerClient = new Framework.Common.ClientServices.LoggerClient("Framework.Common.Security")) { loggerClient.LogError(ex, null, "Could not retrieve privileges: {0}", ex.Message); }
             }
         }
@@ -115,6 +120,7 @@ namespace Framework.Common.Security
 
         private readonly Dictionary<string, List<string>> _rolePrivilege = new Dictionary<string, List<string>>();
         private readonly Dictionary<string, List<string>> _rolePrivilegeExclusion = new Dictionary<string, List<string>>();
+        private readonly object _syncRoot = new object();
 
         #endregion
     }
