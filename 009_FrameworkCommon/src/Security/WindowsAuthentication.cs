@@ -691,19 +691,24 @@ namespace Framework.Common.Security
             catch (NoMatchingPrincipalException)
             {
                 // Discards the partial list before enumerating again, so groups from the first
-                // pass are not added twice. Principals whose name lookup throws are skipped.
+                // pass are not added twice. Principals that cannot be resolved are skipped.
                 groups.Clear();
-                foreach (Principal principal in searchResult)
+                using (IEnumerator<Principal> enumerator = searchResult.GetEnumerator())
                 {
-                    try
+                    while (true)
                     {
-                        if (!string.IsNullOrWhiteSpace(principal?.Name))
+                        try
                         {
-                            groups.Add(principal.Name);
+                            if (!enumerator.MoveNext()) { break; }
+                            Principal principal = enumerator.Current;
+                            if (!string.IsNullOrWhiteSpace(principal?.Name))
+                            {
+                                groups.Add(principal.Name);
+                            }
                         }
-                    }
-                    catch (NoMatchingPrincipalException)
-                    {
+                        catch (NoMatchingPrincipalException)
+                        {
+                        }
                     }
                 }
             }
