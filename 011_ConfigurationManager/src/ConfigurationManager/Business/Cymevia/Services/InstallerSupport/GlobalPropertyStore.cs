@@ -3142,7 +3142,7 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
             {
                 this.GlobalPropChangedEvent(this,
                     new XElementArgs(new XElement("GlobalPropChangedEvent", new XAttribute("PropertyName", propName),
-                            new XAttribute("PropertyValue", newValue))));
+                            new XAttribute("PropertyValue", newValue ?? string.Empty))));
             }
         }
 
