@@ -71,7 +71,7 @@ namespace ConfigurationManager.Tests.Cymevia
             Assert.Equal(SubscriptionSchedule.FrequencyType.MonthlyRelative, back.Frequency);
             Assert.Equal(SubscriptionSchedule.MonthlyRelativeFrequencyType.Last, back.MonthlyRelativeFrequency);
             Assert.Equal(DayOfWeek.Wednesday, back.Day);
-            Assert.Equal(new TimeSpan(6, 15, 0), back.StartTime);
+            Assert.Equal(new TimeSpan(schedule.StartDate.Ticks) + new TimeSpan(6, 15, 0), back.StartTime);
         }
 
         [Fact]

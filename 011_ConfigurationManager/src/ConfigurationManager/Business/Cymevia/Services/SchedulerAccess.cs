@@ -116,12 +116,10 @@ namespace ConfigurationManager.Business.Cymevia.Services
             // The schedule name must be a Guid string; any other name makes the Guid constructor
             // throw here.
             subscriptionSchedule.ScheduleId = new Guid(schedule.Name);
-            // Hourly schedules store only the minute offset as start time, so the start date's
-            // ticks are added back to give a full point in time. Other frequencies keep the stored
-            // time of day.
-            subscriptionSchedule.StartTime = subscriptionSchedule.Frequency == SubscriptionSchedule.FrequencyType.Hourly
-                                                 ? new TimeSpan(schedule.StartTime.Ticks + schedule.StartDate.Ticks)
-                                                 : schedule.StartTime;
+            // The start date's ticks are added back to the stored start time (for hourly schedules
+            // only the minute offset) to give a full point in time, whose date part
+            // Convert(SubscriptionSchedule) writes back as the start date.
+            subscriptionSchedule.StartTime = new TimeSpan(schedule.StartTime.Ticks + schedule.StartDate.Ticks);
 
             return subscriptionSchedule;
         }
