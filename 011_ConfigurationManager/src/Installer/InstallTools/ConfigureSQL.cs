@@ -11,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
+using System.Text.RegularExpressions;
 using Installer.InstallerUtil;
 using Microsoft.Win32;
 
@@ -190,6 +191,7 @@ namespace Installer.InstallTools
             catch (SqlException e)
             {
                 GlobalLog.LogError(e, "ExecuteNonQuery encountered a SQL problem with command {0}.", command.CommandText);
+                return m_commonClassInst.GetLogString("LOG_EXEC_NONQ", command.CommandText, dbName, e.ToString());
             }
             catch (Exception generalException)
             {
@@ -373,6 +375,10 @@ namespace Installer.InstallTools
 
                 LastErrorString = e.ToString();
                 return m_commonClassInst.GetLogString("LOG_EXEC_Q", command.CommandText, dbName, LastErrorString);
+            }
+            finally
+            {
+                connection.Close();
             }
         }
 
@@ -689,7 +695,7 @@ namespace Installer.InstallTools
 
             string commandString = "SELECT NAME FROM sysdatabases";
             // Names are compared with exact case against those in sysdatabases.
-            foreach (string returned in executeQueryReader(commandString, "master", 0))
+            foreach (string returned in executeQueryReader(commandString, "master", 0) ?? new string[0])
             {
                 if (returned == dbName)
                 {
@@ -730,7 +736,7 @@ namespace Installer.InstallTools
             // This replaces the shared static connection string before anything is checked.
             this.SetConnectionString(connectionString);
             // Check if database files exist on drive before attaching to the server
-            if (File.Exists(pathToMDF) == false || File.Exists(pathToLDF) == false)
+            if (File.Exists(!pathToMDF.Contains(MDFname) ? Path.Combine(pathToMDF, MDFname) : pathToMDF) == false || File.Exists(!pathToLDF.Contains(LDFname) ? Path.Combine(pathToLDF, LDFname) : pathToLDF) == false)
             {
                 return string.Format(m_commonClassInst.GetLogString("LOG_DatabaseFilesMissing"), dbName);
             }
@@ -1619,7 +1625,7 @@ namespace Installer.InstallTools
 
             // Column 1 of sp_helpsrvrolemember is MemberName, and the first column is the role.
             string[] arrValues = executeQueryReader(commandString, "master", 1);
-            foreach (string returned in arrValues)
+            foreach (string returned in arrValues ?? new string[0])
             {
                 if (returned.ToUpper() == login.ToUpper())
                 {
@@ -1841,9 +1847,10 @@ namespace Installer.InstallTools
                 // are only logged. They do not affect the result.
                 conn.InfoMessage += new SqlInfoMessageEventHandler(OnInfoMessage);
 
-                // The script is split into batches at "GO" followed by a line break, a space or a
-                // tab, because SqlCommand does not accept GO itself.
-                foreach (string command in sqlQuery.Split(new string[] { "GO\r\n", "GO ", "GO\t" }, StringSplitOptions.RemoveEmptyEntries))
+                // The script is split into batches at lines holding only "GO", optionally padded
+                // with spaces or tabs or followed by a "--" comment, because SqlCommand does not
+                // accept GO itself.
+                foreach (string command in Regex.Split(sqlQuery, @"^[ \t]*GO[ \t]*(?:--.*)?\r?$", RegexOptions.Multiline))
                 {
                     // Only CR and LF are trimmed. A piece that is then empty or just "GO", such as
                     // from two separators in a row, is skipped.
@@ -2121,7 +2128,7 @@ namespace Installer.InstallTools
 
                 // Argument positions are {3} user, {4} password and {2} script path, so the order
                 // of the format arguments does not follow the order of the flags.
-                osqlArguments = string.Format(" -S {0} -d {1} -U {3} -P {4} -i {2} -n", serverName, ValidDbName(dbName), sqlScriptPath, userName, userPassword);
+                osqlArguments = string.Format(" -S {0} -d {1} -U {3} -P {4} -i \"{2}\" -n", serverName, ValidDbName(dbName), sqlScriptPath, userName, userPassword);
             }
             catch (Exception e)
             {
@@ -2468,7 +2475,7 @@ namespace Installer.InstallTools
 
             double dbSchemaVersion;
             // The version is read from the database's Registry table under the name 'Revision'.
-            if (Double.TryParse(ExecuteScalar(LEGACY_GET_SCHEMA_VERSION_QUERY, dbName), out dbSchemaVersion) == false)
+            if (Double.TryParse(ExecuteScalar(LEGACY_GET_SCHEMA_VERSION_QUERY, dbName), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out dbSchemaVersion) == false)
             {
                 GlobalLog.LogError("GetDatabaseSchemaVersion could not retrieve database schema version for {0} database", dbName);
                 // An unreadable version throws InvalidCastException rather than returning a
@@ -2691,6 +2698,7 @@ namespace Installer.InstallTools
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     GlobalLog.LogError("CreateOrAttachDatabase recived an unexpected result: {0}", value);
+                    return false;
                 }
             }
             catch (Exception e)
