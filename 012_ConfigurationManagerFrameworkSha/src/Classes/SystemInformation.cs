@@ -138,8 +138,8 @@ namespace ConfigurationManager.Framework.SharedTypes.Classes
 				nameParts.Add(InstallationType);
 			}
 			// ProductLanguageDisplayName builds a CultureInfo from ProductLanguage. A null or
-			// unknown culture name throws here; this check does not skip it.
-			if (!string.IsNullOrEmpty(ProductLanguageDisplayName))
+			// empty culture name is skipped; an unknown one throws here.
+			if (!string.IsNullOrEmpty(ProductLanguage) && !string.IsNullOrEmpty(ProductLanguageDisplayName))
 			{
 				nameParts.Add(ProductLanguageDisplayName);
 			}
