@@ -25,6 +25,11 @@ namespace ConfigurationManager.Behaviors
         /// </summary>
         private bool _isMoving;
 
+        /// <summary>
+        /// Window resize mode before the drag
+        /// </summary>
+        private ResizeMode _resizeMode;
+
 
         /// <summary>
         /// Called after the behavior is attached to an AssociatedObject.
@@ -87,6 +92,11 @@ namespace ConfigurationManager.Behaviors
                 {
                     _isMoving = false;
                     _fm.ReleaseMouseCapture();
+                    var window = Window.GetWindow(_fm);
+                    if (window != null)
+                    {
+                        window.ResizeMode = _resizeMode;
+                    }
                 }
             }
         }
@@ -127,6 +137,11 @@ namespace ConfigurationManager.Behaviors
             {
                 _startPoint = e.GetPosition(_fm);
                 _isMoving = true;
+                var dragWindow = Window.GetWindow(_fm);
+                if (dragWindow != null)
+                {
+                    _resizeMode = dragWindow.ResizeMode;
+                }
             }
         }
     }
