@@ -148,7 +148,7 @@ namespace ConfigurationManager.UIBase
         }
         protected bool? OpenLoginDialog(IConfigurationManager product)
         {
-            return (bool)Application.Current.Dispatcher.Invoke(new Func<bool?>(() =>
+            return (bool?)Application.Current.Dispatcher.Invoke(new Func<bool?>(() =>
                 {                    
                     // Kept in _dialog so that DoneAction and CloseDialog can later close this
                     // login window from the view model.
