@@ -325,7 +325,7 @@ namespace ConfigurationManager.ViewModels
                 {
                     // Loading the file as an image is used only as a probe. Any exception means it
                     // is not an image and the default shell verb is used.
-                    System.Drawing.Image.FromFile(attachement.FilePath);
+                    System.Drawing.Image.FromFile(attachement.FilePath).Dispose();
                     isImageFile = true;
                 }
                 catch (Exception)
@@ -526,6 +526,11 @@ namespace ConfigurationManager.ViewModels
                         blockingDialog.Close();
                         // Removes the temp extraction made for the copy.
                         CleanUpForArchivedAttachments();
+                        if (y.Error != null)
+                        {
+                            LogException(y.Error, ComponentType.AttachmentsView);
+                            showMessageDialog(y.Error.Message, ResXLocalization.GetString("ATTACHMENT_ERROR"));
+                        }
                     };
 
                     worker.RunWorkerAsync();
