@@ -415,6 +415,8 @@ namespace ConfigurationManager.ViewModels
             {
                 this.NotesDetailsVisible = Visibility.Visible;
                 this.ExportEnabled = false;
+                this.Notes.CollectionChanged -= this.SetExportEnableSatate;
+                this.Notes.CollectionChanged += this.SetExportEnableSatate;
             }
 
             if (ProductActivator.ProductActivator.GetConfigurationManager(ConfigurationManagerUseCases.ConfigurationUtility).IsArchiveLoaded())
