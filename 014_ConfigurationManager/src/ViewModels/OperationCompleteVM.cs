@@ -80,7 +80,7 @@ namespace ConfigurationManager.ViewModels
 
             set
             {
-                this._showOnlyText = !value;
+                this._showOnlyText = value;
                 this.NotifyPropertyChanged(() => this.ShowOnlyText);
             }
         }
