@@ -239,6 +239,7 @@ namespace ConfigurationManager.ViewModels
                                 string[] messageSST = new string[3];
                                 messageSST = cex.Messages;
                                 this.showMessageDialog(messageSST, String.Format(ResXLocalization.GetString("TEXT_SYSTEM_ERROR"), ResXLocalization.GetString("TEXT_OPERATION_STA")));
+                                this.CloseDialog(true);
                             }
                             catch (OperationCanceledException)
                             {
@@ -362,6 +363,7 @@ namespace ConfigurationManager.ViewModels
             Messenger.Default.UnRegister(SharedMessageTypes.CompressionPassword);
             Messenger.Default.UnRegister(SharedMessageTypes.UpdateArchiveProgress);
             Messenger.Default.UnRegister(SharedMessageTypes.GetSelectedArchiveDatabases);
+            Messenger.Default.UnRegister<ControllerMessage>();
             this.UnregistryDiskSpaceMessage();
         }
 
