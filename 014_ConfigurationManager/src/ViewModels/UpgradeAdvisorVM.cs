@@ -358,14 +358,17 @@ namespace ConfigurationManager.ViewModels
         /// <param name="param">The param.</param>
         public void Save(object param)
         {
+            if (InvariantComponents == null)
+            {
+                return;
+            }
+
             CancellationTokenSource cts = new CancellationTokenSource();
             IUpgradeAdvisor advisor = ProductActivator.ProductActivator.GetUpgradeAdisor(ConfigurationManagerUseCases.CM1);
             // The default name follows GetDefaultUpgradeAdvisorFileName; with machine name HOST1
             // it starts "upgradeAdvisor-HOST1_" and ends with the timestamp and ".pdf".
             string nameForFile = DialogService.OpenSaveFileDialog(GetDefaultUpgradeAdvisorFileName().ToString(), "PDF Files (*.pdf)|*pdf");
-            // Exports InvariantComponents, which is null until Analyze has run. Data loaded
-            // through LoadAnalzedDataFromArchive only fills the view, so it is not what gets
-            // exported.
+            // Exports InvariantComponents, set by Analyze or by LoadAnalzedDataFromArchive.
             ExportReport(() => advisor.Save(
                 nameForFile,
                 InvariantComponents,
@@ -384,8 +387,18 @@ namespace ConfigurationManager.ViewModels
             IUpgradeAdvisor advisor = ProductActivator.ProductActivator.GetUpgradeAdisor(ConfigurationManagerUseCases.CM1);
             advisor.GetSourceAndTargetVersions(SourceAndTargetComponents, cts);
 
-            // A new empty list replaces whatever versions were offered before.
-            TargetCYMEVIAVersionCollection = new List<string>();
+            // A new list of the offered target versions replaces whatever versions were offered before.
+            List<string> targetVersionList = new List<string>();
+            var targetComponent = SourceAndTargetComponents.Components.Where(type => type.Type == "TargetVersions").SingleOrDefault();
+            if (targetComponent != null)
+            {
+                foreach (ComponentItem item in targetComponent.ComponentItems)
+                {
+                    targetVersionList.Add(item.Attributes[0].Value.ToString());
+                }
+            }
+
+            TargetCYMEVIAVersionCollection = targetVersionList;
             string targetversions = GetVersionsinfo(SourceAndTargetComponents, "TargetVersions");
 
             // The list is assigned just above, so this branch always runs and SelectedVersion
@@ -423,6 +436,7 @@ namespace ConfigurationManager.ViewModels
             // FormatComponentCollection throws NullReferenceException.
             ComponentCollection<Component> components = param as ComponentCollection<Component>;
             ObservableCollection<UpgradeAdvisorItem> Advisorcollection = FormatComponentCollection(components);
+            InvariantComponents = components;
             DataGridCollection = CollectionViewSource.GetDefaultView(Advisorcollection);
             DataGridCollection.GroupDescriptions.Add(new PropertyGroupDescription("Type"));
             DataGridCollection.Refresh();
