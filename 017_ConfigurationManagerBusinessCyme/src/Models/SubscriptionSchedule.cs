@@ -127,8 +127,8 @@ namespace ConfigurationManager.Business.Cymevia.Common.Models
         #region CalendarDays
 
         /// <summary>
-        /// This is the live list. Once CalendarDayString has been set to a non-empty value, later
-        /// edits to this list do not show in CalendarDayString.
+        /// This is the live list. Once it no longer matches the text set in CalendarDayString,
+        /// CalendarDayString is built from this list.
         /// </summary>
         public IList<int> CalendarDays
         {
@@ -140,9 +140,11 @@ namespace ConfigurationManager.Business.Cymevia.Common.Models
         {
             get
             {
-                // The text as set wins over the list. For example, after setting "1-3, 5" this
-                // returns "1-3, 5", not "1, 2, 3, 5".
-                if (!string.IsNullOrEmpty(_calendarDaysString)) return _calendarDaysString;
+                // The text as set wins while the list still matches it. For example, after setting
+                // "1-3, 5" this returns "1-3, 5", not "1, 2, 3, 5".
+                if (!string.IsNullOrEmpty(_calendarDaysString) &&
+                    GetCalendarDaysStringFromList(GetCalendarDaysFromString(_calendarDaysString)) ==
+                    GetCalendarDaysStringFromList(_calendarDays)) return _calendarDaysString;
                 return GetCalendarDaysStringFromList(_calendarDays);
             }
             set
