@@ -33,7 +33,7 @@ namespace Installer.InstallTools
             if (string.IsNullOrEmpty(value))
                 return string.Empty;
             int index = value.IndexOf('\0');
-            if (index > 0)
+            if (index >= 0)
                 return value.Substring(0, index);
             else
                 return value;
@@ -62,9 +62,9 @@ namespace Installer.InstallTools
                     reusltwithNewline += elem;
                     reusltwithNewline += '\r';
                 }
-                return reusltwithNewline.Substring(0, reusltwithNewline.Length - 1);
+                result = reusltwithNewline.Substring(0, reusltwithNewline.Length - 1);
             }
-            else if (result.Contains(@"\n"))
+            if (result.Contains(@"\n"))
             {
                 string[] newLineSplitted = result.Split(new string[] { "\\n" }, StringSplitOptions.None);
                 string reusltwithNewline = "";
@@ -73,9 +73,9 @@ namespace Installer.InstallTools
                     reusltwithNewline += elem;
                     reusltwithNewline += '\n';
                 }
-                return reusltwithNewline.Substring(0, reusltwithNewline.Length - 1);
+                result = reusltwithNewline.Substring(0, reusltwithNewline.Length - 1);
             }
-            else if (result.Contains(@"\t"))
+            if (result.Contains(@"\t"))
             {
                 string[] newLineSplitted = result.Split(new string[] { "\\t" }, StringSplitOptions.None);
                 string reusltwithNewline = "";
@@ -84,9 +84,9 @@ namespace Installer.InstallTools
                     reusltwithNewline += elem;
                     reusltwithNewline += '\t';
                 }
-                return reusltwithNewline.Substring(0, reusltwithNewline.Length - 1);
+                result = reusltwithNewline.Substring(0, reusltwithNewline.Length - 1);
             }
-            else return result;
+            return result;
         }
 
         /// <summary>
