@@ -65,7 +65,7 @@ namespace Installer.InstallTools
                     Installer.InstallerUtil.GlobalLog.LogError("ObjectFactoryTools.GenerateObjectFactoryConfiguration was unable to retrieve a result from the configuration generation process.");
                     return false;
                 }
-                var success = !(bool)domain.GetData(ResultParameterName);
+                var success = (bool)domain.GetData(ResultParameterName);
                 if (!success)
                 {
                     Installer.InstallerUtil.GlobalLog.LogError("ObjectFactoryTools.GenerateObjectFactoryConfiguration call to AppDomain returned error.");
