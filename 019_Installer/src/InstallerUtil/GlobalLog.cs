@@ -144,7 +144,7 @@ namespace Installer.InstallerUtil
             try
             {
                 XAttribute prop = new XAttribute(propertyName, propertyValue);
-                GlobalLog.XInstLogStripped.Add(prop);
+                lock (typeof(GlobalLog)) GlobalLog.XInstLogStripped.Add(prop);
             }
             catch (Exception ex)
             { 
@@ -387,7 +387,7 @@ namespace Installer.InstallerUtil
 
             StripSensitiveContent(xLogStripped);
 
-            XInstLogStripped.Add(xLogStripped);
+            lock (typeof(GlobalLog)) XInstLogStripped.Add(xLogStripped);
             
             try
             {               
