@@ -47,12 +47,14 @@ namespace ValreNex.Internationalization.ResourceManagement
 
         /// <summary>
         /// Caches one set per culture name, for example "fr-FR", or "" for the invariant culture.
-        /// On a miss a set is always created, whatever the two flags say.
+        /// On a miss a set is created only when createIfNotExists is set.
         /// </summary>
         protected override ResourceSet InternalGetResourceSet(CultureInfo cultureInfo, bool createIfNotExists, bool tryParents)
         {
             if (ResourceSets.Contains(cultureInfo.Name))
                 return ResourceSets[cultureInfo.Name] as ResourceSet;
+            else if (!createIfNotExists)
+                return null;
             else
             {
                 ResourceSet rs = new ResourcesResourceSet(baseNameField, cultureInfo, extension);
@@ -64,7 +66,7 @@ namespace ValreNex.Internationalization.ResourceManagement
         public override string GetResourceFileName()
         {
             // The file name depends on the current thread's UI culture.
-            ResourcesResourceSet rrs = InternalGetResourceSet(Thread.CurrentThread.CurrentUICulture, false, false) as ResourcesResourceSet;
+            ResourcesResourceSet rrs = InternalGetResourceSet(Thread.CurrentThread.CurrentUICulture, true, false) as ResourcesResourceSet;
             return rrs.GetResourceFileName();
         }
 
