@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Log;
 
@@ -196,7 +197,7 @@ namespace ConfigurationManager.Business.Utilities
         {
             using (SqlConnection connection = Open(databaseName))
             {
-                foreach (string batch in script.Split(new[] { "GO\r\n", "GO\n", "GO ", "GO\t" }, StringSplitOptions.RemoveEmptyEntries))
+                foreach (string batch in Regex.Split(script, @"^[ \t]*GO[ \t]*(?:--.*)?\r?$", RegexOptions.Multiline))
                 {
                     string command = batch.Trim('\r', '\n');
                     if (command != "GO" && command.Trim().Length > 0)
