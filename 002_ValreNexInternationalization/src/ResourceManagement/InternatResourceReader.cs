@@ -33,7 +33,7 @@ namespace ValreNex.Internationalization.ResourceManagement
 		#region Properties
 		/// <summary>
 		/// Defines the codepage to use on the text file. This is being used to set the view property
-		/// Get Resource Value - View Property - ASCII ; Click value to View Resource - Bug 1491  
+		/// Get Resource Value - View Property - ASCII ; Click value to View Resource
 		/// </summary>
 		public Encoding AsciiEncoding
 		{

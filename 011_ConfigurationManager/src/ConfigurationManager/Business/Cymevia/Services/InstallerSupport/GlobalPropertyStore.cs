@@ -1670,8 +1670,8 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
                 SetValueWithNullCheck("globalIsCurrentConfigFolderExists", GlobalIsCurrentConfigFolderExists, returnElement, true);
                 // This is written from the local computation above, not from the
                 // GlobalIsDBServerDefault property.
-                SetValueWithNullCheck("globalIsDBServerDefault", isDbServerDefault, returnElement, true);          //Issue: 4007632
-                SetValueWithNullCheck("globalIsCurrentVersionInstalled", GlobalIsCurrentVersionInstalled, returnElement, true); //Issue : 4007632
+                SetValueWithNullCheck("globalIsDBServerDefault", isDbServerDefault, returnElement, true);
+                SetValueWithNullCheck("globalIsCurrentVersionInstalled", GlobalIsCurrentVersionInstalled, returnElement, true);
 
                 SetValueWithNullCheck("globalProgramFileFolder", GlobalProgramFileFolder, returnElement, true);
                 SetValueWithNullCheck("globalDatabaseFolder", GlobalDatabaseFolder, returnElement);
@@ -1752,7 +1752,7 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
                 SetValueWithNullCheck("globalSQLServiceName", sqlServiceName, returnElement);
                 // This comes from the system database server's machine part, not from the
                 // GlobalIsSelectedSqlInstanceLocal property.
-                SetValueWithNullCheck("globalIsSelectedSqlInstanceLocal", isSelectedSqlLocal, returnElement, true);  //Issue:7935394
+                SetValueWithNullCheck("globalIsSelectedSqlInstanceLocal", isSelectedSqlLocal, returnElement, true);
                 SetValueWithNullCheck("globalEEMSqlInstanceName", eemServerInstance, returnElement);
                 SetValueWithNullCheck("globalReportServer", GlobalReportServer, returnElement);
                 SetValueWithNullCheck("globalReportServerVersion", GlobalReportServerVersion, returnElement);
@@ -2890,7 +2890,6 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
                 }
             }
 
-            //PowerLogic 4.0.110.0003, Issue 3503302 
             if (globalProperty.Attribute("globalPreviousIonInstalled") != null)
             {
                 string strToTestAgainst = true.ToString();
@@ -2898,14 +2897,12 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
                 GlobalPreviousIonInstalled = (globalProperty.Attribute("globalPreviousIonInstalled").Value.ToUpper(CultureInfo.InvariantCulture) == strToTestAgainst.ToUpper(CultureInfo.InvariantCulture));
             }
 
-            //PowerLogic 4.0.110.0003, Issue 3503302 
             if (globalProperty.Attribute("globalIsCurrentDataBackupFileExists") != null)
             {
                 string strToTestAgainst = true.ToString();
 
                 GlobalIsCurrentDataBackupFileExists = (globalProperty.Attribute("globalIsCurrentDataBackupFileExists").Value.ToUpper(CultureInfo.InvariantCulture) == strToTestAgainst.ToUpper(CultureInfo.InvariantCulture));
             }
-            //PowerLogic 4.0.110.0003, Issue 3503302 
             if (globalProperty.Attribute("globalIsSubscriptionAvailable") != null)
             {
                 String strToTestAgainst = true.ToString();
@@ -2913,7 +2910,6 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
                 GlobalIsSubscriptionAvailable = (globalProperty.Attribute("globalIsSubscriptionAvailable").Value.ToUpper(CultureInfo.InvariantCulture) == strToTestAgainst.ToUpper(CultureInfo.InvariantCulture));
             }
 
-            //PowerLogic 4.0.110.0003, Issue 3503302 
             if (globalProperty.Attribute("globalIsCurrentNetworkBackupFileExists") != null)
             {
                 string strToTestAgainst = true.ToString();
@@ -2921,7 +2917,6 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
                 GlobalIsCurrentNetworkBackupFileExists = (globalProperty.Attribute("globalIsCurrentNetworkBackupFileExists").Value.ToUpper(CultureInfo.InvariantCulture) == strToTestAgainst.ToUpper(CultureInfo.InvariantCulture));
             }
 
-            //PowerLogic 4.0.110.0003, Issue 3503302 
             if (globalProperty.Attribute("globalIsCurrentSystemlogBackupFileExists") != null)
             {
                 string strToTestAgainst = true.ToString();
@@ -2929,7 +2924,6 @@ namespace ConfigurationManager.Business.Cymevia.Services.InstallerSupport
                 GlobalIsCurrentSystemlogBackupFileExists = (globalProperty.Attribute("globalIsCurrentSystemlogBackupFileExists").Value.ToUpper(CultureInfo.InvariantCulture) == strToTestAgainst.ToUpper(CultureInfo.InvariantCulture));
             }
 
-            //PowerLogic 4.0.110.0003, Issue 3503302
             if (globalProperty.Attribute("globalIsCurrentConfigFolderExists") != null)
             {
                 string strToTestAgainst = true.ToString();
