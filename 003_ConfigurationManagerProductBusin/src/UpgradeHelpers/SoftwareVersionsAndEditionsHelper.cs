@@ -922,7 +922,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
                 // example, the target name "Internet Explorer " contains "Internet Explorer". Two
                 // such targets make SingleOrDefault throw InvalidOperationException.
                 Browser browser = targetBrowsers.Where(brow => brow.Name.Contains(itemBrowser.Name)).SingleOrDefault();
-                bool isBrowserTrue = browser != null && !string.IsNullOrEmpty(browser.Name) ? true : false;
+                bool isBrowserTrue = browser != null && !string.IsNullOrEmpty(browser.Name);
                 bool isVesionTrue = false;
 
                 if (isBrowserTrue)
@@ -979,7 +979,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
                 // Substring match of the installed name within target names, case-sensitive. Two
                 // matches make SingleOrDefault throw InvalidOperationException.
                 Browser tempBrowser = targetBrowsers.Where(brow => brow.Name.Contains(itemBrowser.Name)).SingleOrDefault();
-                bool isBrowserTrue = tempBrowser != null && !string.IsNullOrEmpty(tempBrowser.Name) ? true : false;
+                bool isBrowserTrue = tempBrowser != null && !string.IsNullOrEmpty(tempBrowser.Name);
                 bool isVesionTrue = false;
 
                 if (isBrowserTrue)

@@ -57,7 +57,7 @@ namespace ConfigurationManager.Behaviors
             foreach (var item in _container.Items)
             {
                 // Indices 0 to 9 are in view. With 25 items, 10 are set true and 15 false.
-                bool inView = _container.Items.IndexOf(item) > 9 ? false : true;
+                bool inView = _container.Items.IndexOf(item) <= 9;
                 SetViewStateForItem(item, inView);
             }
         }

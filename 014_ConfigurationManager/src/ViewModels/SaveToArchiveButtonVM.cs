@@ -236,9 +236,7 @@ namespace ConfigurationManager.ViewModels
                                     LogType = LogType.Device
                                 });
 
-                                string[] messageSST = new string[3];
-                                messageSST = cex.Messages;
-                                this.showMessageDialog(messageSST, String.Format(ResXLocalization.GetString("TEXT_SYSTEM_ERROR"), ResXLocalization.GetString("TEXT_OPERATION_STA")));
+                                this.showMessageDialog(cex.Messages, String.Format(ResXLocalization.GetString("TEXT_SYSTEM_ERROR"), ResXLocalization.GetString("TEXT_OPERATION_STA")));
                                 this.CloseDialog(true);
                             }
                             catch (OperationCanceledException)

@@ -413,7 +413,7 @@ namespace ValreNex.Utilities.TimeZone.Data
                 }
             }
 
-            return (timeZoneID == c_TimeZoneNotFound ? false : true);
+            return timeZoneID != c_TimeZoneNotFound;
         }
 
         /// <summary>
