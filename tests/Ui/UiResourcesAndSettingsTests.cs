@@ -23,7 +23,7 @@ namespace ConfigurationManager.Tests.Ui
         public void EveryKeyTheProgramLooksUp_HasATextInTheEmbeddedResources()
         {
             var resources = new ResourceManager("ConfigurationManager.Languages.ConfigurationManagerResources", Program);
-            string source = Path.Combine(FindRepositoryRoot(), "014_ConfigurationManager", "src");
+            string source = Path.Combine(FindRepositoryRoot(), "ConfigurationManager", "src");
             var patterns = new[]
             {
                 new Regex(@"GetString\(([^()]*(?:\(\)[^()]*)?)\)"),     // literal keys, also inside ?: choices
@@ -90,7 +90,7 @@ namespace ConfigurationManager.Tests.Ui
         private static string FindRepositoryRoot()
         {
             var directory = new DirectoryInfo(Path.GetDirectoryName(Program.Location));
-            while (directory != null && !Directory.Exists(Path.Combine(directory.FullName, "014_ConfigurationManager")))
+            while (directory != null && !Directory.Exists(Path.Combine(directory.FullName, "ConfigurationManager")))
             {
                 directory = directory.Parent;
             }
