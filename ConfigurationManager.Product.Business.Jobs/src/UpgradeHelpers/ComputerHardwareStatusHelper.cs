@@ -63,10 +63,10 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
             string memoryUsage;
             StringBuilder sb = new StringBuilder();
 
-            PerformanceCounter cpuCounter = new PerformanceCounter("Memory", "Available MBytes");
+            PerformanceCounter availableMemoryCounter = new PerformanceCounter("Memory", "Available MBytes");
             ManagementBaseObject[] systemData = WindowsBase.ExecuteWMIQuery("SELECT TotalPhysicalMemory FROM Win32_ComputerSystem");
             double totalMBytes = Convert.ToDouble(systemData[0]["TotalPhysicalMemory"]) / (1024 * 1024);
-            memoryUsage = $"Used : {Math.Round(totalMBytes - cpuCounter.NextValue())} MB";
+            memoryUsage = $"Used : {Math.Round(totalMBytes - availableMemoryCounter.NextValue())} MB";
             sb.Append(memoryUsage);
             var itemAttribute = new ItemAttribute() { Name = ResXLocalization.GetString("DataValue"), Value = $"{sb.ToString()}" };
 
