@@ -399,7 +399,8 @@ namespace ConfigurationManager.ViewModels
             }
 
             TargetCYMEVIAVersionCollection = targetVersionList;
-            string targetversions = GetVersionsinfo(SourceAndTargetComponents, "TargetVersions");
+            // The last offered version, as GetVersionsinfo would give it.
+            string targetversions = targetVersionList.LastOrDefault() ?? string.Empty;
 
             // The list is assigned just above, so this branch always runs and SelectedVersion
             // becomes the last target version found, or empty if none.
