@@ -254,7 +254,7 @@ namespace ConfigurationManager.Product.Business.Jobs
                         string.Format(ResXLocalization.GetString("LOG_READING_CONFIG_SKIPPED"),
                             job.Name),
                         job.Name, string.Empty, string.Empty, string.Empty, LogType.UserActionLogs);
-                    return;
+                    continue;
                 }
 
                 try

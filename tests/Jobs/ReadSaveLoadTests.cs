@@ -1,9 +1,12 @@
 using System.IO;
 using System.Linq;
 using System.Threading;
+using ConfigurationManager.Business.Core;
 using ConfigurationManager.Business.Utilities;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Enums;
+using ConfigurationManager.Product.Business.Jobs;
+using ConfigurationManager.Product.Business.Jobs.Writers;
 using Xunit;
 using CM = ConfigurationManager.Business.Core.ConfigurationManager;
 
@@ -44,6 +47,23 @@ namespace ConfigurationManager.Tests.Jobs
                 Assert.Equal("8200", info.GetAttributeValue("Build"));
                 Assert.Equal("Registry.xml", collection.Components.Single(c => c.Type == "Registry").ComponentItems.Single().Name);
                 Assert.Contains(collection.Components.Single(c => c.Type == "Configuration Files").ComponentItems, i => i.Name.EndsWith("settings.xml"));
+            }
+        }
+
+        [Fact]
+        public void AReadGoesOnPastAJobThatCannotRead()
+        {
+            using (var product = new JobsInstalledProduct())
+            {
+                // A writer job in the read list is neither a reader nor a generic job: only it is
+                // skipped, and the jobs after it still read.
+                var read = (ProductConfigurationReader)new EntityJobManager().GetProduct("Migration", JobFileType.SystemToSchema, ProductIdentifier.InstalledProductVersionString());
+                read.JobList.Insert(0, new RegistryWriter(read.JobList[0].Namespace, "Registry Writer"));
+                var collection = JobsInstalledProduct.Template(ConfigurationManagerOperation.ReadFromSystem);
+
+                read.Execute(collection, new CancellationTokenSource());
+
+                Assert.Equal("8200", collection.Components.Single(c => c.Type == "Product Information").ComponentItems.Single().GetAttributeValue("Build"));
             }
         }
 
