@@ -7,6 +7,7 @@ using ConfigurationManager.Business.Utilities;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Messages;
+using Ionic.Zip;
 using Newtonsoft.Json;
 using Xunit;
 using CM = ConfigurationManager.Business.Core.ConfigurationManager;
@@ -89,9 +90,18 @@ namespace ConfigurationManager.Tests.Jobs
                 notes.RemoveNotesFile("ArchiveNotes.json", "Notes");
                 Assert.False(ZipHelper.IsItemExists(archive, "Notes/ArchiveNotes.json"));
 
+                // Without its attachment list the archive's list can't be updated: the add fails.
+                using (var zip = ZipFile.Read(archive))
+                {
+                    zip.RemoveEntry("Attachments/Attachments.json");
+                    zip.Save();
+                }
+                Assert.ThrowsAny<IOException>(() => attachments.AddAttachments(Attachments(first)));
+
                 // A second archive loaded in the same run keeps its own Archive Information.
                 string plain = Path.Combine(product.Root, "Plain");
                 Directory.CreateDirectory(plain);
+                attachments.AddAttachmentToArchiveDirectory(plain, new List<string>(), Attachments());
                 new CM().SaveToArchive(plain, JobsInstalledProduct.Template(ConfigurationManagerOperation.SaveToArchive), new CancellationTokenSource());
                 new CM().LoadFromArchive(plain + ".zip", new ComponentCollection<Component>(), new CancellationTokenSource());
                 string saved = ArchiveInformation(plain + ".zip");

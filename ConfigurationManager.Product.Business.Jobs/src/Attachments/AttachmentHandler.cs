@@ -60,8 +60,8 @@ namespace ConfigurationManager.Product.Business.Jobs.Attachments
         }
 
         /// <summary>
-        /// Any failure, including a missing Attachments.json, is swallowed. The archive is then
-        /// left as it was and the caller is not told.
+        /// Any failure, including a missing Attachments.json, is passed on to the caller. The
+        /// archive's attachment list is then left as it was.
         /// </summary>
         public static void ProcessAttachments(Component component, ConfigurationManagerOperation operation)
         {
@@ -111,6 +111,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Attachments
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
