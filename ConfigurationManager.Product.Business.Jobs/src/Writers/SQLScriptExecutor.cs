@@ -43,6 +43,10 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
         /// A value of 0.0 disables the schema version check in RunScriptsOnDatabase.
         /// </summary>
         private double _targetSchemaVersion;
+        /// <summary>
+        /// Set when a script throws or the helper reports it failed; Commit then returns Failed.
+        /// </summary>
+        private bool _scriptFailed;
         #endregion
 
         #region Constructors
@@ -69,6 +73,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
         public override ErrorResponse Commit(string archiveFilePath, ComponentCollection<Component> componentCollection, System.Threading.CancellationTokenSource cts)
         {
             _cancellationTokenSource = cts;
+            _scriptFailed = false;
             // Get input arguments
             GetArguments();
 
@@ -93,7 +98,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
             }
             // stop timer
             _runningTimer.Enabled = false;
-            return ErrorResponse.Success;
+            return _scriptFailed ? ErrorResponse.Failed : ErrorResponse.Success;
         }
 
         #endregion
@@ -224,10 +229,12 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
                 }
                 catch (Microsoft.SqlServer.Management.Smo.SmoException ex)
                 {
+                    _scriptFailed = true;
                     NotificationHelper.NotifyError(ex.Message, Name, string.Empty, Constants.UNHANDLED_EXCEPTION, ResXLocalization.GetString("DATABASEWRITER"));
                 }
                 catch (Exception ex)
                 {
+                    _scriptFailed = true;
                     NotificationHelper.NotifyError(ex.Message, Name, string.Empty, Constants.UNHANDLED_EXCEPTION, ResXLocalization.GetString("DATABASEWRITER"));
                 }
             }
@@ -252,6 +259,7 @@ namespace ConfigurationManager.Product.Business.Jobs.Writers
 
             if (!sqlHelper.ExecuteSQLScript(scriptLocation, scriptFile, dbName))
             {
+                _scriptFailed = true;
                 NotificationHelper.NotifyError(
                    $"Failed to execute script {scriptFile}.",
                        Name,
