@@ -8,6 +8,8 @@ using ConfigurationManager.Framework.SharedTypes.Classes;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Enums;
 using ConfigurationManager.Framework.SharedTypes.Messages;
+using ConfigurationManager.Product.Business.Jobs.Utilities;
+using ConfigurationManager.Product.Business.Jobs.Writers;
 using Microsoft.Win32;
 using Xunit;
 using CM = ConfigurationManager.Business.Core.ConfigurationManager;
@@ -75,6 +77,36 @@ namespace ConfigurationManager.Tests.Jobs
                 using (RegistryKey diagram = Registry.LocalMachine.OpenSubKey(JobsInstalledProduct.DiagramKey))
                 {
                     Assert.Equal("Network.dgm", diagram.GetValue("NetworkDiagram"));
+                }
+            }
+        }
+
+        [Fact]
+        public void BinaryAndMultiStringRegistryValuesAreWrittenBackAsRead()
+        {
+            using (new JobsInstalledProduct())
+            {
+                Type helper = typeof(RegistryWriter).Assembly.GetType("ConfigurationManager.Product.Business.Jobs.Utilities.RegistryHelper");
+                var values = new Dictionary<string, object> { { "Layout", new byte[] { 1, 2, 255 } }, { "Diagrams", new[] { "a.dgm", "b.dgm" } } };
+                foreach (var value in values)
+                {
+                    string entry = @"HKLM_ROOT_DIR\Dorrolia\" + value.Key;
+                    using (RegistryKey diagram = Registry.LocalMachine.OpenSubKey(JobsInstalledProduct.DiagramKey, true))
+                    {
+                        diagram.SetValue(value.Key, value.Value);
+                    }
+
+                    var read = (RegistryInfo)helper.GetMethod("GetRegistryInfo").Invoke(null, new object[] { entry });
+                    using (RegistryKey diagram = Registry.LocalMachine.OpenSubKey(JobsInstalledProduct.DiagramKey, true))
+                    {
+                        diagram.DeleteValue(value.Key);
+                    }
+                    helper.GetMethod("WriteRegistryInfo").Invoke(null, new object[] { read });
+
+                    using (RegistryKey diagram = Registry.LocalMachine.OpenSubKey(JobsInstalledProduct.DiagramKey))
+                    {
+                        Assert.Equal(value.Value, diagram.GetValue(value.Key));
+                    }
                 }
             }
         }

@@ -178,11 +178,12 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
                     var valueKind = currentKey.GetValueKind(Path.GetFileName(normalizedPath));
                     // EntryName keeps the placeholder path so WriteRegistryInfo can resolve it
                     // again. The value has the install path swapped for a placeholder, and
-                    // WriteRegistryInfo swaps it back.
+                    // WriteRegistryInfo swaps it back. Binary data is held as Base64 and a
+                    // multi-string as its strings joined by null characters.
                     registryInfo = new RegistryInfo
                         {
                             EntryName = path, 
-                            Value = EnterpriseUtilities.ReplaceCymeviaPathWithPlaceHolder(regValue.ToString()),
+                            Value = EnterpriseUtilities.ReplaceCymeviaPathWithPlaceHolder(regValue is byte[] ? Convert.ToBase64String((byte[])regValue) : regValue is string[] ? string.Join("\0", (string[])regValue) : regValue.ToString()),
                             ValueKind = valueKind
                         };
                 }
@@ -219,7 +220,8 @@ namespace ConfigurationManager.Product.Business.Jobs.Utilities
                 var subKey = currentKey.CreateSubKey(subKeyPath);
                 if (subKey != null)
                 {
-                    subKey.SetValue(Path.GetFileName(normalizedPath), EnterpriseUtilities.ReplacePlaceHolderWithMEPath(registry.Value), registry.ValueKind);
+                    var value = EnterpriseUtilities.ReplacePlaceHolderWithMEPath(registry.Value);
+                    subKey.SetValue(Path.GetFileName(normalizedPath), registry.ValueKind == RegistryValueKind.Binary ? Convert.FromBase64String(value) : registry.ValueKind == RegistryValueKind.MultiString ? value.Split('\0') : (object)value, registry.ValueKind);
                 }
             }
         }
