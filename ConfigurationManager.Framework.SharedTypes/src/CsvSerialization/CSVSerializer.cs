@@ -37,9 +37,9 @@ namespace ConfigurationManager.Framework.SharedTypes.CsvSerialization
 
                     foreach (PropertyInfo pi in orderedColumns)
                     {
-                        // A null property value throws here. Values are formatted with the current
-                        // culture.
-                        string value = pi.GetValue(t, null).ToString();
+                        // A null property value is written as an empty field. Values are formatted
+                        // with the current culture.
+                        string value = Convert.ToString(pi.GetValue(t, null));
                         if (value.Contains(","))
                         {
                             line.AppendFormat("{0}", value);
