@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using ConfigurationManager.Framework.SharedTypes.Classes.ConfigurationModel;
 using ConfigurationManager.Framework.SharedTypes.Interfaces;
 using ConfigurationManager.Product.Business.Jobs.Helpers;
+using Microsoft.Win32;
 using Xunit;
 
 namespace ConfigurationManager.Tests.Jobs
@@ -37,6 +39,42 @@ namespace ConfigurationManager.Tests.Jobs
                 Assert.Equal(source, target);
                 Assert.NotEmpty(CYMEVIAProductVersionInfo.GetProductInfo(source, "ComputerHardwareRequirements", string.Empty)["Processor"]);
                 Assert.NotEmpty(CYMEVIAProductVersionInfo.GetProductInfo(target, "SoftwareVersionsAndEditions", string.Empty)["OsVersion"]);
+            }
+        }
+
+        [Fact]
+        public void OneInstalledOfTheListedVersionsIsEnough()
+        {
+            const string ndp = @"SOFTWARE\Microsoft\NET Framework Setup\NDP";
+            const string iis = @"Software\Microsoft\InetStp";
+            using (RegistryKey v35 = Registry.LocalMachine.CreateSubKey(ndp + @"\v3.5"))
+            {
+                v35.SetValue("Version", "3.5.30729.01");
+                v35.SetValue("SP", 1);
+                v35.SetValue("Install", 1);
+            }
+            using (RegistryKey inetStp = Registry.LocalMachine.CreateSubKey(iis))
+            {
+                inetStp.SetValue("MajorVersion", 8);
+                inetStp.SetValue("MinorVersion", 5);
+            }
+            try
+            {
+                Type helper = typeof(CYMEVIAProductVersionInfo).Assembly.GetType("ConfigurationManager.Product.Business.Jobs.UpgradeHelpers.SoftwareVersionsAndEditionsHelper");
+                Func<string, object[], string> expected = (check, args) => ((ComponentItem)helper.GetMethod(check, new[] { typeof(string), typeof(string), typeof(List<string>) }).Invoke(null, args)).Attributes[2].Value.ToString();
+                var dotNet = new List<string> { "Microsoft .NET Framework,3.5,Service Pack 1", "Microsoft .NET Framework,4.5" };
+                var missingDotNet = new List<string> { "Microsoft .NET Framework,4.5", "Microsoft .NET Framework,4.6" };
+
+                Assert.Equal("Passed", expected("GetDotnetFrameWorkVersionHealthInfo", new object[] { "Software", "8.2", dotNet }));
+                Assert.Equal("Failed", expected("GetDotnetFrameWorkVersionHealthInfo", new object[] { "Software", "8.2", missingDotNet }));
+                Assert.StartsWith("Supported", expected("GetDotnetFrameWorkVersionInfo", new object[] { "Software", "8.2", dotNet }));
+                Assert.StartsWith("Supported", expected("GetIISVersionAdviseOrRisk", new object[] { "Software", "8.2", new List<string> { "IIS : 7.5", "IIS : 8.0", "IIS : 8.5" } }));
+                Assert.StartsWith("Not supported", expected("GetIISVersionAdviseOrRisk", new object[] { "Software", "8.2", new List<string> { "IIS : 10.0" } }));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(ndp);
+                Registry.LocalMachine.DeleteSubKeyTree(iis);
             }
         }
 

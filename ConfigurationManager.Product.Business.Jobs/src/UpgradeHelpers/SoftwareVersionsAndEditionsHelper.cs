@@ -547,14 +547,15 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
                 }
             }
 
-            // The not-supported text lists every target entry, not only those counted as missing.
-            var explanationNotSUpported = lstNotSUpported.Count > 0 ? string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT_NOT_SUPPORTED"), string.Join("\n", targetIISVersionColl.Select(ite => ite))) :
+            // Not supported only when no target version is installed; one of them is enough. The
+            // not-supported text then lists every target entry.
+            var explanationNotSUpported = lstNotSUpported.Count > 0 && lstNotSUpported.Count == targetIISVersionColl.Count ? string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT_NOT_SUPPORTED"), string.Join("\n", targetIISVersionColl.Select(ite => ite))) :
                 string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT__SUPPORTED"), string.Join("\n", sourceIISVersions.Select(ite => ite)));
 
             item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("ExpectedValue"), Value = explanationNotSUpported });
             item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("ExpectedProcedure"), Value = string.Format("{0}{1}\n", ResXLocalization.GetString("TEXT_SUPPORTED_IIS"), string.Join("\n", targetIISVersionColl.Select(ite => ite))) });
-            // Warning when any target was counted as missing, otherwise Information.
-            item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("UpgradeAdvisorItemType"), Value = lstNotSUpported.Count > 0 ? UpgradeAdvisorItemType.Warning.ToString() : UpgradeAdvisorItemType.Information.ToString() });
+            // Warning when no target version is installed, otherwise Information.
+            item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("UpgradeAdvisorItemType"), Value = lstNotSUpported.Count > 0 && lstNotSUpported.Count == targetIISVersionColl.Count ? UpgradeAdvisorItemType.Warning.ToString() : UpgradeAdvisorItemType.Information.ToString() });
 
             return item;
         }
@@ -608,7 +609,9 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
 
             }
 
-            var explanationNotSUpported = lstNotSUpported.Count > 0 ? string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT_NOT_SUPPORTED"), string.Join("\n", lstNotSUpported.Select(ite => string.Format("Microsoft .NET Framework {0} {1}", ite.Version, ite.ServicePack)))) :
+            // Not supported only when none of the target frameworks is installed; one of them is
+            // enough.
+            var explanationNotSUpported = lstNotSUpported.Count > 0 && lstNotSUpported.Count == targetFrameWork.Count ? string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT_NOT_SUPPORTED"), string.Join("\n", lstNotSUpported.Select(ite => string.Format("Microsoft .NET Framework {0} {1}", ite.Version, ite.ServicePack)))) :
                 string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT__SUPPORTED"), string.Join("\n", sourceDotnetFrameWorkVersions.Select(ite => string.Format("Microsoft .NET Framework {0} {1}", ite.Version, ite.ServicePack))));
 
             item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("ExpectedValue"), Value = explanationNotSUpported });
@@ -635,6 +638,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
                 targetFrameWork.Add(new DotNetFrameWork { Version = frameWork[1], ServicePack = frameWork.Count() > 2 ? frameWork[2] : string.Empty });
             }
             StringBuilder sbNotSUpported = new StringBuilder();
+            int notInstalledCount = 0;
 
             foreach (DotNetFrameWork itemtargetFramework in targetFrameWork)
             {
@@ -644,11 +648,12 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
                 {
                     sbNotSUpported.AppendFormat("Microsoft .NET Framework {0} {1}", itemtargetFramework.Version, itemtargetFramework.ServicePack);
                     sbNotSUpported.AppendLine();
+                    notInstalledCount++;
                 }
             }
 
-            // A non-empty builder means at least one target framework was not found installed.
-            if (!string.IsNullOrEmpty(sbNotSUpported.ToString()) && sbNotSUpported.ToString().Length > 0)
+            // Failed only when none of the target frameworks is installed; one of them is enough.
+            if (!string.IsNullOrEmpty(sbNotSUpported.ToString()) && notInstalledCount == targetFrameWork.Count)
             {
                 item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("ExpectedValue"), Value = "Failed"});
             }
