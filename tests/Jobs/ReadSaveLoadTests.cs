@@ -53,7 +53,7 @@ namespace ConfigurationManager.Tests.Jobs
         [Fact]
         public void AReadGoesOnPastAJobThatCannotRead()
         {
-            using (var product = new JobsInstalledProduct())
+            using (new JobsInstalledProduct())
             {
                 // A writer job in the read list is neither a reader nor a generic job: only it is
                 // skipped, and the jobs after it still read.

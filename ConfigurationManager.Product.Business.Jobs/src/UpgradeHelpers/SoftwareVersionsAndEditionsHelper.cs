@@ -549,13 +549,14 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
 
             // Not supported only when no target version is installed; one of them is enough. The
             // not-supported text then lists every target entry.
-            var explanationNotSUpported = lstNotSUpported.Count > 0 && lstNotSUpported.Count == targetIISVersionColl.Count ? string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT_NOT_SUPPORTED"), string.Join("\n", targetIISVersionColl.Select(ite => ite))) :
+            bool noneInstalled = lstNotSUpported.Count > 0 && lstNotSUpported.Count == targetIISVersionColl.Count;
+            var explanationNotSUpported = noneInstalled ? string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT_NOT_SUPPORTED"), string.Join("\n", targetIISVersionColl.Select(ite => ite))) :
                 string.Format("{0}\n{1}", ResXLocalization.GetString("TEXT__SUPPORTED"), string.Join("\n", sourceIISVersions.Select(ite => ite)));
 
             item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("ExpectedValue"), Value = explanationNotSUpported });
             item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("ExpectedProcedure"), Value = string.Format("{0}{1}\n", ResXLocalization.GetString("TEXT_SUPPORTED_IIS"), string.Join("\n", targetIISVersionColl.Select(ite => ite))) });
             // Warning when no target version is installed, otherwise Information.
-            item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("UpgradeAdvisorItemType"), Value = lstNotSUpported.Count > 0 && lstNotSUpported.Count == targetIISVersionColl.Count ? UpgradeAdvisorItemType.Warning.ToString() : UpgradeAdvisorItemType.Information.ToString() });
+            item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("UpgradeAdvisorItemType"), Value = noneInstalled ? UpgradeAdvisorItemType.Warning.ToString() : UpgradeAdvisorItemType.Information.ToString() });
 
             return item;
         }
@@ -653,7 +654,7 @@ namespace ConfigurationManager.Product.Business.Jobs.UpgradeHelpers
             }
 
             // Failed only when none of the target frameworks is installed; one of them is enough.
-            if (!string.IsNullOrEmpty(sbNotSUpported.ToString()) && notInstalledCount == targetFrameWork.Count)
+            if (notInstalledCount > 0 && notInstalledCount == targetFrameWork.Count)
             {
                 item.Attributes.Add(new ItemAttribute() { Name = ResXLocalization.GetString("ExpectedValue"), Value = "Failed"});
             }
